@@ -321,7 +321,7 @@ public class DlgBattleCtrl : MonoBehaviour
     public void OnArmySelected(Army army, BattleStage stage)
     {
         // 部署阶段，可以删除和替换部队
-        if(stage == BattleStage.Deploy)
+        if(stage == BattleStage.bsPlaceArmy)
         {
             btnReplace.gameObject.SetActive(army != null);
             btnRemove.gameObject.SetActive(army != null);

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 
 using HOT.Config;
 using HOT.Battle;
+using HOT.Data;
 
 public class DlgEnemyList : MonoBehaviour
 {
@@ -64,7 +65,7 @@ public class DlgEnemyList : MonoBehaviour
 
         foreach (var each in dic)
         {
-            if (HOT.Config.InfoHelper.GetArmyTypeByID(each.Key) == ArmyType.Tower)
+            if (HOT.Config.InfoHelper.GetArmyTypeByID(each.Key) == (int)eArmyType.atTower)
             {
                 hasTower = true;
             }
@@ -88,7 +89,7 @@ public class DlgEnemyList : MonoBehaviour
 
     private void LoadEnemy(int Armyid, int cnt, bool showType, bool showCount)
     {
-        bool isTower = HOT.Config.InfoHelper.GetArmyTypeByID(Armyid) == ArmyType.Tower;
+        bool isTower = HOT.Config.InfoHelper.GetArmyTypeByID(Armyid) == (int)eArmyType.atTower;
         GameObject go = GameObject.Instantiate(goItem);
         go.SetActive(true);
         if(isTower)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using HOT.Around;
 using HOT.Config;
 using HOT.Data;
-using HOT.Tool;
 using HOT.UI;
 using UnityEngine;
 using UnityEngine.UI;

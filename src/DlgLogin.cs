@@ -1,6 +1,5 @@
 using HOT.Common;
 using HOT.Data;
-using HOT.Tool;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,6 @@ using HOT.Battle;
 using HOT.Data;
 using HOT.UI;
 using HOT.Common;
-using HOT.Tool;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -87,10 +86,10 @@ public class DlgMain:MonoBehaviour
 
     void OnPlayerInfoChanged(int infotype)
     {
-        if (infotype == (int)ePlayerInfoChange.Stars)
+        if (infotype == (int)EPlayerInfoType.Star)
         {
             txtStar.text = Player.Instance.Stars.ToString();
-        }else if(infotype==(int)ePlayerInfoChange.Money){
+        }else if(infotype==(int)EPlayerInfoType.Money){
             txtMoney.text = Player.Instance.Money.ToString();
         }
     }

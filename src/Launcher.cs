@@ -15,10 +15,10 @@ public class Launcher : MonoBehaviour
     /// <returns></returns>
     protected CellPos GetCell(Vector3 position)
     {
-        float colf = position.x / HexUtil.InnerRadius;
-        // Columns are InnerRadius apart and rows are 1.5 × OuterRadius apart, following the hex
+        float colf = position.x / HexMetrics.innerRadius;
+        // Columns are innerRadius apart and rows are 1.5 × outerRadius apart, following the hex
         // layout.
-        float rowf = position.z / (HexUtil.OuterRadius * 1.5f);
+        float rowf = position.z / (HexMetrics.outerRadius * 1.5f);
         int col = (int)colf;
         float remainCol = colf - col;
 

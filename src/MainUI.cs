@@ -1,10 +1,5 @@
 using UnityEngine;
 
-public enum ShowUIType
-{
-    sutLogin,
-    sutMain,
-}
 public class MainUI : MonoBehaviour
 {
     public DlgLogin dlgLogin;

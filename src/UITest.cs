@@ -70,8 +70,8 @@ public class UITest : MonoBehaviour
             list = level.GetCells();
             for (int i = 0; i < list.Count; i++)
             {
-                // Every cell type beyond EnemyBirth is logged as a bad terrain type.
-                if(list[i].CellType > CellType.EnemyBirth)
+                // Every cell type beyond hctBeach is logged as a bad terrain type.
+                if(list[i].CellType > HexCellType.hctBeach)
                 {
                     LogHelper.Log( string.Format("-----地形类型错误：{0},{1}-----", list[i].index.x, list[i].index.y));
                     

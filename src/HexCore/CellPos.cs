@@ -1,10 +1,5 @@
 using UnityEngine;
 using System;
-using SwiftCore.LuaBehaviour;
-using SwiftCore.QuikBuffer;
-using SwiftCore.Event;
-using SwiftCore.Extend;
-using SwiftCore.Assets;
 using Newtonsoft.Json;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using SwiftCore.LuaBehaviour;
-using SwiftCore.Extend;
 
 namespace HexCore
 {

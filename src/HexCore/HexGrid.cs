@@ -21,6 +21,15 @@ namespace HexCore
         public HexMapCamera mapCamera;
 
         /// <summary>
+        /// Battle.SetGridEvent 的参数，按 ClickSensity 取值
+        /// </summary>
+        public static class HexGrid_Click_Type
+        {
+            public const int ht_fight_Battle = 0;   //csGrid：只响应格子点击
+            public const int ht_edit_Battle = 1;    //csGround：格子和地面点击都响应，被擦除的格子处也能点
+        }
+
+        /// <summary>
         /// cellLst and cellDic always hold the same cells, because CreateCell adds to both and
         /// RemoveCell removes from both. The list keeps creation order for the per-frame rebuild
         /// and the bulk resets, and the dictionary gives lookup by position.

@@ -1,4 +1,3 @@
-using HexService;
 using System.Collections.Generic;
 using System.Linq;
 

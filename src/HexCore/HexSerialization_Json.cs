@@ -1,4 +1,3 @@
-using HexService;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;

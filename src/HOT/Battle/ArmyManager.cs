@@ -1,6 +1,5 @@
 using HOT.Config;
 using HOT.Data;
-using HOT.Utility;
 using HexCore;
 using System;
 using System.Collections.Generic;

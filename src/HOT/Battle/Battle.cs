@@ -4,7 +4,6 @@ using UnityEngine;
 using HOT.Config;
 using HOT.Data;
 using HOT.Battle.Calculator;
-using HOT.Utility;
 using Newtonsoft.Json;
 using HexCore;
 

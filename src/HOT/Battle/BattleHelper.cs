@@ -12,14 +12,14 @@ namespace HOT.Battle
     public class BattleHelper
     {
         /// <summary>
-        /// True for scouts, reconnaissance and ride army types; every other type counts as having
+        /// True for tower, scout and ride army types; every other type counts as having
         /// foot.
         /// </summary>
         public static bool IsArmyWithoutFoot(Army army)
         {
-            return army.ArmyInfo.army_type == (int)eArmyType.eBtScouts
-                    || army.ArmyInfo.army_type == (int)eArmyType.eBtReconnaissance
-                    || army.ArmyInfo.army_type == (int)eArmyType.eBtRide;
+            return army.ArmyInfo.army_type == (int)eArmyType.atTower
+                    || army.ArmyInfo.army_type == (int)eArmyType.atScout
+                    || army.ArmyInfo.army_type == (int)eArmyType.atRide;
         }
 
 		/// <summary>
@@ -104,7 +104,7 @@ namespace HOT.Battle
         //获得军队对应的君主
         public static Lord GetLordByArmy(Army army)
         {
-            int UserID = army.LordToken;
+            string UserID = army.LordToken;
             return DataMngr.LordMngr.GetLord(UserID);
         }
 
@@ -255,9 +255,9 @@ namespace HOT.Battle
         public static bool IsCastleAlive()
         {
             // The castle belongs to the NPC lord; the castle counts as alive while any army of the
-            // castle type remains.
+            // castle's army id remains.
             Lord npc = DataMngr.LordMngr.GetLordNPC();
-            return npc.ArmyMngr.IsArmyTypeExist((int)eArmyType.eBtCastle);
+            return npc.ArmyMngr.IsArmyTypeExist(CArmyID.aidCastle);
         }
 
         public static List<CellPos> GetEnemyInCells(List<CellPos> lstRange, Army army)
@@ -342,15 +342,15 @@ namespace HOT.Battle
                 // CellPos.Minus means the first target does not fall back.
                 return CellPos.Minus;
             }
-            if (army.ArmyInfo.army_type == (int)eArmyType.eBtScouts)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atTower)
             {
-                // Scouts are never pushed back.
+                // Towers are never pushed back.
                 return CellPos.Minus;
             }
 
             HexMap map = BattleHelper.DataMngr.MapMngr.GetMap("default");
             HexLineType enemyRelation = HexHelper.GetRelation(attackPos, firstPos);
-            if (enemyRelation == HexLineType.HEX_NONE)
+            if (enemyRelation == HexLineType.hltNone)
             {
                 return CellPos.Minus;
             }
@@ -379,7 +379,7 @@ namespace HOT.Battle
         {
             for (int i = 0; i < targets.Count; i++)
             {
-                if (HexHelper.GetRelation(attacker, targets[i]) != HexLineType.HEX_NONE)
+                if (HexHelper.GetRelation(attacker, targets[i]) != HexLineType.hltNone)
                 {
                     return targets[i];
                 }
@@ -440,9 +440,7 @@ namespace HOT.Battle
                 for (int i = 0; i < lst.Count; i++)
                 {
                     nTid = lst[i].ArmyId;
-                    // This compares the army id with the castle type value, so excluding the
-                    // castle relies on the castle's id matching that enum value.
-                    if (!includeCastle && nTid == (int)eArmyType.eBtCastle)
+                    if (!includeCastle && nTid == CArmyID.aidCastle)
                     {
                         continue;
                     }

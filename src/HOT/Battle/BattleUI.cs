@@ -35,7 +35,7 @@ namespace HOT.Battle
             // Each mode sets every panel's visibility at once, so switching modes hides panels
             // owned by the previous one.
             Curbum = bum;
-            if (bum == BattleUIMode.bumOff)
+            if (bum == BattleUIMode.bumNone)
             {
                 dlgBattleCrtl.CloseDialog();
                 dlgSwitchRound.gameObject.SetActive(false);

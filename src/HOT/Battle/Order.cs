@@ -2,7 +2,6 @@ using HOT.Battle.Calculator;
 using HexCore;
 using Newtonsoft.Json;
 using System.Collections.Generic;
-using SRPG;
 
 namespace HOT.Battle
 {

@@ -63,4 +63,14 @@ namespace HOT.Config
             set;
         }
     }
+
+    /// <summary>
+    /// 怒气技能的范围类型，即 AngerInfo.type 的取值
+    /// </summary>
+    public enum AngerType
+    {
+        AngerHorSelfAttack = 1,     //从自身起的直线攻击
+        AngerPenetrativeAttack = 2, //穿透攻击，方向相对攻击线
+        AngerRadiativeAttack = 3,   //辐射攻击，方向为绝对方向
+    }
 }

@@ -26,10 +26,10 @@ namespace Hot.Battle.Calculator
                 return false;
             }
 
-            if (attackArmy.ArmyInfo.army_type == (int)eArmyType.eBtPressing)
+            if (attackArmy.ArmyInfo.army_type == (int)eArmyType.atSuppress)
             {
-                if (beAttackedArmy.ArmyInfo.army_type == (int)eArmyType.eBtScouts ||
-                    beAttackedArmy.ArmyInfo.army_type == (int)eArmyType.eBtReconnaissance)
+                if (beAttackedArmy.ArmyInfo.army_type == (int)eArmyType.atTower ||
+                    beAttackedArmy.ArmyInfo.army_type == (int)eArmyType.atScout)
                 {
                     return true;
                 }
@@ -154,9 +154,9 @@ namespace Hot.Battle.Calculator
             switch (angerInfo.type)
             {
                 case (int)AngerType.AngerHorSelfAttack:
-                    // This compares ArmyId with the army type value Pressing, so the line attack
+                    // This compares ArmyId with the army type value atSuppress, so the line attack
                     // applies only when they match.
-                    if (attacker.ArmyId == (int)eArmyType.eBtPressing)
+                    if (attacker.ArmyId == (int)eArmyType.atSuppress)
                     {
                         lstAttack = HOT.Battle.Calculator.CostCalc.GetLineAttackCells(myPos, toPos,
                             attacker.FightInfo.max_range, attacker.FightInfo.min_range);
@@ -164,7 +164,7 @@ namespace Hot.Battle.Calculator
                     break;
                 case (int)AngerType.AngerPenetrativeAttack:
                     HexLineType relation = HexHelper.GetRelation(toPos, myPos);
-                    if (relation == HexLineType.HEX_NONE)
+                    if (relation == HexLineType.hltNone)
                     //没有方向
                     {
                         // When the cells are not on a line there is no direction, so all

@@ -1,5 +1,6 @@
 using HexCore;
 using HOT.Config;
+using HOT.Data;
 using System.Collections.Generic;
 
 namespace HOT.Battle.Calculator
@@ -17,7 +18,7 @@ namespace HOT.Battle.Calculator
             if (armyinfo != null)
             {
                 List<int> lst = InfoHelper.CfgToIntList(armyinfo.tactics);
-                return lst.Contains((int)HOT.Common.ArmyTacticType.attTwoAndSinper);
+                return lst.Contains(CTacticsID.Besiege);
             }
             return false;
         }
