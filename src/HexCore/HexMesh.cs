@@ -6,6 +6,7 @@ namespace HexCore
     /// <summary>
     /// 网格构建：收集顶点、三角形和每个顶点的地形类型，Apply 时写入 Mesh
     /// </summary>
+    [RequireComponent(typeof(MeshFilter), typeof(MeshRenderer))]
     public class HexMesh : MonoBehaviour
     {
         Mesh hexMesh;

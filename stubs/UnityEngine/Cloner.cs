@@ -52,7 +52,6 @@ namespace UnityEngine
             {
                 Component cc = (Component)Activator.CreateInstance(c.GetType());
                 cc.gameObject = go;
-                cc.name = src.name;
                 Behaviour b = cc as Behaviour;
                 if (b != null)
                 {

@@ -11,16 +11,25 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute { }
 
-    [AttributeUsage(AttributeTargets.Class)]
+    /// <summary>AddComponent adds the required components first.</summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
-        public RequireComponent(Type type) { }
+        internal readonly Type[] types;
+        public RequireComponent(params Type[] types) { this.types = types; }
     }
 
     public class Object
     {
-        public string name;
+        string objectName;
         internal bool destroyed;
+
+        /// <summary>A component's name is its game object's.</summary>
+        public string name
+        {
+            get { Component c = this as Component; return c != null && !ReferenceEquals(c.gameObject, null) ? c.gameObject.name : objectName; }
+            set { Component c = this as Component; if (c != null && !ReferenceEquals(c.gameObject, null)) c.gameObject.name = value; else objectName = value; }
+        }
 
         public static bool operator ==(Object a, Object b)
         {
@@ -167,9 +176,15 @@ namespace UnityEngine
                 }
                 return transform;
             }
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                foreach (Type t in r.types.Where(t => GetComponent(t) == null))
+                {
+                    AddComponent(t);
+                }
+            }
             Component c = (Component)Activator.CreateInstance(type);
             c.gameObject = this;
-            c.name = name;
             components.Add(c);
             if (activeInHierarchy)
             {
@@ -183,7 +198,6 @@ namespace UnityEngine
         {
             Transform old = transform;
             t.gameObject = this;
-            t.name = name;
             t.CopyFrom(old);
             t.parentT = old.parentT;
             if (old.parentT != null)

@@ -13,6 +13,9 @@ namespace UnityEngine
     {
         public Color color = Color.white;
         public Texture mainTexture;
+        public Dictionary<string, int> ints = new Dictionary<string, int>();
+
+        public void SetInt(string name, int value) { ints[name] = value; }
     }
 
     public class Mesh : Object
@@ -77,7 +80,10 @@ namespace UnityEngine
     {
         public Dictionary<string, int> integers = new Dictionary<string, int>();
 
+        public string trigger;
+
         public void SetInteger(string name, int value) { integers[name] = value; }
+        public void SetTrigger(string name) { trigger = name; }
     }
 
     public class ParticleSystem : Component
