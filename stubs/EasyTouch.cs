@@ -81,12 +81,15 @@ namespace HedgehogTeam.EasyTouch
             Raise(On_Drag, 1, new Gesture { deltaPosition = delta });
         }
 
+        // A handler of an object that is gone (a scene that was torn down) is not called.
         static void Raise(Action<Gesture> handler, int fingers, Gesture g)
         {
             current = g;
             touchCount = fingers;
             if (handler != null)
-                handler(g);
+                foreach (Action<Gesture> h in handler.GetInvocationList())
+                    if (!(h.Target is UnityEngine.Object) || (UnityEngine.Object)h.Target != null)
+                        h(g);
             touchCount = 0;
         }
     }
