@@ -112,12 +112,16 @@ namespace UnityEngine
             Time.frameCount++;
             Time.time += Time.deltaTime;
             List<MonoBehaviour> live = Live();
-            foreach (MonoBehaviour b in live)
+            // Behaviours made or woken during a Start start in the same frame.
+            for (List<MonoBehaviour> fresh = live; fresh.Count > 0; fresh = Live().Where(b => !b.started && b.isActiveAndEnabled).ToList())
             {
-                if (!b.started && b.isActiveAndEnabled)
+                foreach (MonoBehaviour b in fresh)
                 {
-                    b.started = true;
-                    Lifecycle.Call(b, "Start");
+                    if (!b.started && b.isActiveAndEnabled)
+                    {
+                        b.started = true;
+                        Lifecycle.Call(b, "Start");
+                    }
                 }
             }
             foreach (MonoBehaviour b in live)
