@@ -53,7 +53,8 @@ namespace UnityEngine
             get
             {
                 string file = FilePath;
-                if (loadedFrom != file)
+                // The file is the truth: a removed file means no saved settings.
+                if (loadedFrom != file || !File.Exists(file))
                 {
                     loadedFrom = file;
                     values = File.Exists(file)
@@ -85,7 +86,7 @@ namespace UnityEngine
         }
         public static void Save()
         {
-            File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values));
+            File.WriteAllText(FilePath, JsonConvert.SerializeObject(values));
         }
     }
 
