@@ -122,6 +122,12 @@ public static class SceneBuilder
         Child("List", levels.GroupItem.transform);
         levels.LevelItem.AddComponent<Button>();
         Fill(levels.LevelItem.AddComponent<DlgLevelItem>());
+        levels.LevelItem.GetComponent<DlgLevelItem>().imgClose.sprite = Sprite("locked");
+        // The tutorial panel: its picture, and a close button wired in the scene.
+        GameObject tutorials = mainUI.dlgMain.dlgTutorials;
+        tutorials.AddComponent<Image>().sprite = Sprite("tutorial");
+        Button close = Child("btnClose", tutorials.transform, typeof(Image), typeof(Button)).GetComponent<Button>();
+        close.onClick.AddListener(() => tutorials.SetActive(false));
 
         GameObject tip = Child("DlgTip", uiCanvas.transform, typeof(WarningDlg));
         Pairs(tip, ("Panel", Child("Panel", tip.transform)), ("Text", Template("Text", tip.transform, typeof(Text), typeof(Animator), typeof(WarningTipCtrlBhr))));
