@@ -51,14 +51,14 @@ public class UITest : MonoBehaviour
     {
         Dictionary<int, HOT.Config.LevelInfo> dic = HOT.Config.ConfigMgr.Instance.GetLevelInfos();
 
-        // One Battle is reused for every file, so each file is loaded over the one before.
-        Battle bat = new Battle();
         string strlevel = string.Empty;
         HexMap level = null;
         List<HexCell> list = null;
         foreach (var each in dic)
         {
             strlevel = HOT.Config.InfoHelper.ReadCfgFile("Configs/level/" + each.Key.ToString() + ".hms");
+            // A Battle of its own for each file: GetMap("default") below gives the first map loaded.
+            Battle bat = new Battle();
             BattleSerialization.DeSerialize(strlevel, bat);
 
             if(bat.DataMngr.BatData.BattleID != each.Key)
