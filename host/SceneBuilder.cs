@@ -109,6 +109,8 @@ public static class SceneBuilder
         // The UI canvas: main UI, the editor beside the menu, the toast, the army-info holder, the test panel.
         DlgMapEditor editor = Add<DlgMapEditor>("DlgMapEditor", uiCanvas.transform);
         editor.gameObject.SetActive(false);
+        // The tool panel wakes with the editor (its Start sets drag mode); btnShowPnl hides and shows it.
+        editor.dlgRightPanel.gameObject.SetActive(true);
         editor.dlgRightPanel.btnItem.gameObject.AddComponent<DlgChoiceItem>();
         Fill(editor.dlgRightPanel.btnItem.GetComponent<DlgChoiceItem>());
         MainUI mainUI = Make<MainUI>("MainUI", uiCanvas.transform);
