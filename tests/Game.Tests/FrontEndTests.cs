@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using HOT.Around;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>The front end: login, the main menu and its level list, entering and leaving a level.</summary>
@@ -108,7 +107,7 @@ public class FrontEndTests
         LevelManager.Instance.EnterLevel(1);
         LevelManager.Instance.PassLevel(60);
         LevelManager.Instance.Reset();
-        ClickLevelItem(2);
+        GameScene.Run("click LevelItem#2");
         string screen = GameScene.Show();
         Assert.DoesNotContain("DlgMain", screen);
         Assert.Contains("DlgBattleCtrl/txtLevelName: 背水一战", screen);
@@ -120,7 +119,7 @@ public class FrontEndTests
     public void ALockedLevelIsRefused()
     {
         GameScene.LoggedIn();
-        ClickLevelItem(2);
+        GameScene.Run("click LevelItem#2");
         Assert.Contains("DlgMain/btnStart", GameScene.Show());
         Assert.DoesNotContain("DlgBattleCtrl", GameScene.Show());
 
@@ -145,13 +144,5 @@ public class FrontEndTests
         Assert.Contains("DlgMain/txtNickName: Tester", screen);
         Assert.DoesNotContain("DlgBattleCtrl", screen);
         Assert.DoesNotContain("Battle/", screen);
-    }
-
-    /// <summary>A click on the level list's item of that level (the host's NAME finds only the first).</summary>
-    static void ClickLevelItem(int level)
-    {
-        DlgLevelItem item = GameObject.Find("DlgLevels").GetComponentsInChildren<DlgLevelItem>().Single(i => i.Levelid == level);
-        EventSystem.Click(item.gameObject);
-        PlayerLoop.Frame();
     }
 }
