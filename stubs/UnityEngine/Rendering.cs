@@ -44,8 +44,14 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
-        public Material material = new Material();
-        public Material sharedMaterial;
+        public Material sharedMaterial = new Material();
+        Material instance;
+        /// <summary>As Unity: the renderer's own copy of its shared material, made on first use.</summary>
+        public Material material
+        {
+            get { return instance ?? (instance = new Material { color = sharedMaterial.color, mainTexture = sharedMaterial.mainTexture, ints = new Dictionary<string, int>(sharedMaterial.ints) }); }
+            set { instance = value; }
+        }
         public Material[] materials = new Material[0];
     }
     public class MeshRenderer : Renderer { }
