@@ -76,10 +76,14 @@ public static class Program
         return float.Parse(s, CultureInfo.InvariantCulture);
     }
 
-    /// <summary>The first active object whose name or path tail is NAME, in hierarchy order.</summary>
+    /// <summary>The first (NAME#N: the Nth) active object whose name or path tail is NAME, in hierarchy order.</summary>
     static GameObject Find(string name)
     {
-        GameObject go = GameObject.Find(name);
+        int hash = name.LastIndexOf('#');
+        string tail = hash > 0 ? name.Substring(0, hash) : name;
+        GameObject go = GameObject.AllInHierarchy()
+            .Where(g => g.activeInHierarchy && (Path(g.transform) == tail || Path(g.transform).EndsWith("/" + tail, StringComparison.Ordinal)))
+            .Skip(hash > 0 ? int.Parse(name.Substring(hash + 1)) - 1 : 0).FirstOrDefault();
         if (go == null)
         {
             throw new ArgumentException(name);
@@ -100,7 +104,7 @@ public static class Program
             }
             string text = go.GetComponent<InputField>() != null ? go.GetComponent<InputField>().text
                 : go.GetComponent<Text>() != null && go.GetComponent<Text>().enabled ? go.GetComponent<Text>().text
-                : go.GetComponent<TextMesh>() != null ? go.GetComponent<TextMesh>().text
+                : go.GetComponent<TextMesh>() != null ? (Hidden(go) ? null : go.GetComponent<TextMesh>().text)
                 : go.GetComponent<Image>() != null && go.GetComponent<Image>().enabled && go.GetComponent<Image>().sprite != null ? go.GetComponent<Image>().sprite.name
                 : null;
             if (!string.IsNullOrEmpty(text))
@@ -109,6 +113,14 @@ public static class Program
             }
         }
         return sb.ToString();
+    }
+
+    /// <summary>A mesh the army models' shader draws in its hidden look (_State 2) is not on screen.</summary>
+    static bool Hidden(GameObject go)
+    {
+        int state;
+        MeshRenderer r = go.GetComponent<MeshRenderer>();
+        return r != null && r.material.ints.TryGetValue("_State", out state) && state == 2;
     }
 
     static bool IsUnder(Transform t, Transform root)
