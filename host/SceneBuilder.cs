@@ -85,8 +85,18 @@ public static class SceneBuilder
         Child("icon", battleUI.dlgBattleCrtl.tfItem, typeof(Image));
         battleUI.dlgBattleCrtl.dlgEnemyList.goItem.AddComponent<DlgEnemyItem>();
         Fill(battleUI.dlgBattleCrtl.dlgEnemyList.goItem.GetComponent<DlgEnemyItem>());
-        battleUI.dlgArmyDetail.goBuffItem.AddComponent<DlgBuffItem>();
-        Fill(battleUI.dlgArmyDetail.goBuffItem.GetComponent<DlgBuffItem>());
+        DlgArmyDetail detail = battleUI.dlgArmyDetail;
+        detail.goBuffItem.AddComponent<DlgBuffItem>();
+        Fill(detail.goBuffItem.GetComponent<DlgBuffItem>());
+        // The detail pages: a unit's two (stats, skill and buffs; its speciality) and a tower's one.
+        Under(detail.tfPage1, detail.txtHP, detail.txtMotion, detail.txtAttackDamage, detail.txtAttackRange, detail.txtVision, detail.txtAnger,
+            detail.txtAngerSkill, detail.txtAgainst, detail.btnSkillDesc, detail.goSkillDesc.transform, detail.tfBuffList, detail.btnToPage2);
+        Under(detail.goSkillDesc.transform, detail.txtSkillDesc);
+        Under(detail.tfPage2, detail.txtSpecial, detail.btnToPage1);
+        Under(detail.goPageTower.transform, detail.txtHP_Tower, detail.txtAttackCD_Tower, detail.txtAttackDamage_Tower, detail.txtAttackRange_Tower, detail.txtSpecial_Tower);
+        DlgEnemyList enemies = battleUI.dlgBattleCrtl.dlgEnemyList;
+        Under(enemies.goSoliderList.transform, enemies.tfSoliderContainer);
+        Under(enemies.goTowerList.transform, enemies.tfTowerContainer);
         mapArmy.armyDiedPanel = Add<ArmyDiedPanel>("ArmyDiedPanel", battleCanvas.transform);
         Fill(mapArmy);
         // What each army view gets besides its model.
@@ -102,6 +112,7 @@ public static class SceneBuilder
         damage.Numbers = Enumerable.Range(0, 10).Select(i => Digit("-" + i, damage.transform)).ToArray();
         damage.GreenNumbers = Enumerable.Range(0, 10).Select(i => Digit("+" + i, damage.transform)).ToArray();
         Label(mapArmy.NpcIconPrefab, "NPC");
+        Label(mapArmy.EnergyFullPrefab, "energy full");
 
         mapArmy.armyDiedPanel.ArmyDiedPrefab.AddComponent<ArmyDiedCtrl>();
         Fill(mapArmy.armyDiedPanel.ArmyDiedPrefab.GetComponent<ArmyDiedCtrl>());
@@ -132,6 +143,9 @@ public static class SceneBuilder
         dlgInfo.gameObject.SetActive(false);
         dlgInfo.tfTip.gameObject.AddComponent<CanvasGroup>();
         dlgInfo.tfTip.txtHint.gameObject.AddComponent<ContentSizeFitter>();
+        Under(dlgInfo.goMotion.transform, dlgInfo.txtMotion);
+        Under(dlgInfo.goAttackCD.transform, dlgInfo.txtAttackCD);
+        Under(dlgInfo.goArmyInfo.transform, dlgInfo.btnArmyType, dlgInfo.btnSkill, dlgInfo.btnBesiege, dlgInfo.btnCompose, dlgInfo.btnGarrison);
         List<(string, GameObject)> atlases = new[] { "ArmyIcon", "EnemyIcon", "Drawing", "ArmyTypeIcon", "SkillIcon", "BuffIcon" }
             .Select(n => (n, Child(n, infoMngr.transform, typeof(SpriteAtlas)))).ToList();
         atlases.Add(("DlgArmyInfo", dlgInfo.gameObject));
@@ -171,7 +185,9 @@ public static class SceneBuilder
         {
             GameObject model = Template("Army" + facade.army_id, null, typeof(UICtrlPair), typeof(ArmyCtrlBhr), typeof(MoveCtrlBhr), typeof(AttackCtrlBhr), typeof(AnimationPlayer), typeof(Animator));
             GameObject main = Child("Main", model.transform);
+            // The model's mesh, drawn with the army shader (ArmyCtrlBhr sets its _State; 2 hides it).
             Label(main, facade.army_name);
+            main.AddComponent<MeshRenderer>();
             model.GetComponent<UICtrlPair>().pairs.Add(new UICtrlPair.Pair { name = "Main", ctrl = main });
             model.GetComponent<ArmyCtrlBhr>().BloodPanelPos = new Vector3(0, 10f, 0);
             AttackCtrlBhr attack = model.GetComponent<AttackCtrlBhr>();
@@ -187,6 +203,20 @@ public static class SceneBuilder
             {
                 atlases.GetCtrlComponent<SpriteAtlas>(atlas).sprites.Add(Sprite(facade.army_icon.ToString()));
             }
+        }
+        foreach ((string atlas, IEnumerable<int> ids) in new (string, IEnumerable<int>)[] { ("BuffIcon", ConfigMgr.Instance.GetBuffInfos().Keys),
+            ("SkillIcon", ConfigMgr.Instance.GetAngerInfos().Keys), ("ArmyTypeIcon", ConfigMgr.Instance.GetArmyTypeInfos().Keys) })
+        {
+            atlases.GetCtrlComponent<SpriteAtlas>(atlas).sprites.AddRange(ids.Select(id => Sprite(id.ToString())));
+        }
+    }
+
+    /// <summary>Puts the controls under the page or group that holds them in the scene.</summary>
+    static void Under(Transform group, params Component[] controls)
+    {
+        foreach (Component c in controls)
+        {
+            c.transform.SetParent(group, false);
         }
     }
 
