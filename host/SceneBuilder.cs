@@ -107,6 +107,7 @@ public static class SceneBuilder
             t.gameObject.SetActive(false);
         }
         mapArmy.StoneLauncherPrefab.TrackLine.line.positionCount = mapArmy.StoneLauncherPrefab.TrackLine.Density + 1;
+        Label(mapArmy.StoneLauncherPrefab.StoneTrans.gameObject, "stone");
         Child("LauncherSwitch", mapArmy.LauncherSwitchPrefab.transform, typeof(Image), typeof(LauncherSwitch)).GetComponent<Image>().sprite = Sprite("launcher");
         DamageNumber damage = mapArmy.DamageNumPrefab;
         damage.Numbers = Enumerable.Range(0, 10).Select(i => Digit("-" + i, damage.transform)).ToArray();

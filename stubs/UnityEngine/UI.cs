@@ -81,7 +81,10 @@ namespace UnityEngine.EventSystems
         void OnDrag(PointerEventData eventData);
     }
 
-    /// <summary>Delivers pointer events to an active object's enabled handlers, logging what they throw.</summary>
+    /// <summary>
+    /// Delivers pointer events to an active object's enabled handlers, logging what they throw. As
+    /// Unity's raycaster, a pointer misses an object whose graphics are all disabled.
+    /// </summary>
     public static class EventSystem
     {
         public static void Click(GameObject go)
@@ -99,7 +102,8 @@ namespace UnityEngine.EventSystems
 
         static void Send<T>(GameObject go, Action<T> call)
         {
-            if (!go.activeInHierarchy)
+            UI.Graphic[] graphics = go.GetComponents<UI.Graphic>();
+            if (!go.activeInHierarchy || graphics.Length > 0 && !graphics.Any(g => g.isActiveAndEnabled && g.raycastTarget))
             {
                 return;
             }

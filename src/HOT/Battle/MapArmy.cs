@@ -279,6 +279,10 @@ namespace HOT.Battle
             launcherSwitch.Show();
         }
 
+        /// <summary>
+        /// 隐藏发射器开关。A launcher still open reports no targets, so the controller stops waiting
+        /// for it (its report also closes it).
+        /// </summary>
         public void HideLauncherSwitch()
         {
             for (int i = 0; i < armyLst.Count; i++)
@@ -287,6 +291,11 @@ namespace HOT.Battle
                 if (null != launcherSwitch)
                 {
                     launcherSwitch.Close();
+                }
+                Launcher launcher = armyLst[i].GetComponentInChildren<Launcher>();
+                if (null != launcher && null != launcher.onSelectTargets)
+                {
+                    launcher.onSelectTargets(new List<CellPos>());
                 }
             }
         }
