@@ -87,6 +87,11 @@ namespace UnityEngine
         {
             File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values));
         }
+        /// <summary>A new start of the program reads the file again.</summary>
+        internal static void Reload()
+        {
+            loadedFrom = null;
+        }
     }
 
     public static class SystemInfo

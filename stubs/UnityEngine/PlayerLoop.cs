@@ -181,6 +181,7 @@ namespace UnityEngine
             Time.time = 0f;
             Time.frameCount = 0;
             Resources.registered.Clear();
+            PlayerPrefs.Reload();
         }
 
         static List<MonoBehaviour> Live()
