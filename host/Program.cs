@@ -81,8 +81,8 @@ public static class Program
     {
         int hash = name.LastIndexOf('#');
         string tail = hash > 0 ? name.Substring(0, hash) : name;
-        GameObject go = GameObject.AllInHierarchy()
-            .Where(g => g.activeInHierarchy && (Path(g.transform) == tail || Path(g.transform).EndsWith("/" + tail, StringComparison.Ordinal)))
+        GameObject go = GameObject.AllInHierarchy().Where(g => g.activeInHierarchy)
+            .Where(g => ("/" + Path(g.transform)).EndsWith("/" + tail, StringComparison.Ordinal))
             .Skip(hash > 0 ? int.Parse(name.Substring(hash + 1)) - 1 : 0).FirstOrDefault();
         if (go == null)
         {
