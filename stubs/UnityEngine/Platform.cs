@@ -53,8 +53,7 @@ namespace UnityEngine
             get
             {
                 string file = FilePath;
-                // The file is the truth: a removed file means no saved settings.
-                if (loadedFrom != file || !File.Exists(file))
+                if (loadedFrom != file)
                 {
                     loadedFrom = file;
                     values = File.Exists(file)
@@ -87,6 +86,11 @@ namespace UnityEngine
         public static void Save()
         {
             File.WriteAllText(FilePath, JsonConvert.SerializeObject(values));
+        }
+        /// <summary>A new start of the program reads the file again.</summary>
+        internal static void Reload()
+        {
+            loadedFrom = null;
         }
     }
 
