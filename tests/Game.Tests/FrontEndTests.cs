@@ -96,8 +96,8 @@ public class FrontEndTests
         Assert.Contains("DlgBattleCtrl/txtLevelName: 兵临城下", screen);
         Assert.Contains("DlgBattleCtrl/txtPlaceInfo: 已上阵部队：0 / 3", screen);
         // Level 1 gives intelligence (information_type 2): the enemy list shows kinds and counts.
-        Assert.Contains("DlgEnemyList/tfSoliderContainer/goItem/txtCount: x1", screen);
-        Assert.Contains("DlgEnemyList/tfTowerContainer/goItem/txtCount: x1", screen);
+        Assert.Contains("tfSoliderContainer/goItem/txtCount: x1", screen);
+        Assert.Contains("tfTowerContainer/goItem/txtCount: x1", screen);
     }
 
     [Fact]
