@@ -76,10 +76,16 @@ public static class Program
         return float.Parse(s, CultureInfo.InvariantCulture);
     }
 
-    /// <summary>The first active object whose name or path tail is NAME, in hierarchy order.</summary>
+    /// <summary>
+    /// The first active object whose name or path tail is NAME, in hierarchy order; NAME#N the N-th
+    /// (copies of one template share a name).
+    /// </summary>
     static GameObject Find(string name)
     {
-        GameObject go = GameObject.Find(name);
+        int hash = name.LastIndexOf('#');
+        GameObject go = hash < 0 ? GameObject.Find(name) : GameObject.AllInHierarchy()
+            .Where(g => g.activeInHierarchy && ("/" + Path(g.transform)).EndsWith("/" + name.Substring(0, hash), StringComparison.Ordinal))
+            .ElementAtOrDefault(int.Parse(name.Substring(hash + 1)) - 1);
         if (go == null)
         {
             throw new ArgumentException(name);
