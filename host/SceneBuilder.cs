@@ -63,6 +63,7 @@ public static class SceneBuilder
         {
             effect.SetActive(false);
         }
+        Label(cellCtrl.doubleSwordEffectOb, "target");
         Child("Ground", battle.transform, typeof(Collider), typeof(HexGroundBhr));
         MapArmy mapArmy = Make<MapArmy>("MapArmy", battle.transform);
         MapEffect mapEffect = Add<MapEffect>("MapEffect", battle.transform);
@@ -76,9 +77,24 @@ public static class SceneBuilder
         battleUI.dlgBattleCrtl = Make<DlgBattleCtrl>("DlgBattleCtrl", battleCanvas.transform);
         battleUI.dlgBattleCrtl.dlgArmyList = battleUI.dlgArmyList;
         Fill(battleUI.dlgBattleCrtl);
+        // The placing controls and the fighting controls sit in the two groups that SwitchStatus shows.
+        DlgBattleCtrl ctrl = battleUI.dlgBattleCrtl;
+        foreach (Component c in new Component[] { ctrl.txtPlaceInfo, ctrl.tfArmyList, ctrl.btnRemove, ctrl.btnReplace, ctrl.btnBeginFight })
+        {
+            c.transform.SetParent(ctrl.goPlaceArmy.transform, false);
+        }
+        foreach (Component c in new Component[] { ctrl.btnNext, ctrl.btnRestart, ctrl.txtRounds })
+        {
+            c.transform.SetParent(ctrl.goFighting.transform, false);
+        }
         battleUI.dlgBattleCrtl.gameObject.SetActive(false);
         Fill(battleUI);
         battleUI.imgbg.gameObject.SetActive(false);
+        // The score digits that UIScore takes from the atlas beside it, and its up and down marks.
+        UIScore score = battleUI.dlgWin.uiScore;
+        score.gameObject.AddComponent<SpriteAtlas>().sprites.AddRange(Enumerable.Range(0, 10).Select(i => Sprite(i.ToString())));
+        score.imgUp.sprite = Sprite("up");
+        score.imgDown.sprite = Sprite("down");
         battleUI.dlgSwitchRound.Speed = 2000f;
         battleUI.dlgSwitchRound.StayAfterSlide = 0.5f;
         battleUI.dlgSwitchRound.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, 200f);
