@@ -87,6 +87,10 @@ namespace UnityEngine
         {
             File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values));
         }
+        internal static void Reload()
+        {
+            loadedFrom = null;
+        }
     }
 
     public static class SystemInfo

@@ -169,9 +169,13 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Destroys the whole scene at once and sets the clock back (for tests that build a new scene).</summary>
+        /// <summary>
+        /// Destroys the whole scene at once and sets the clock back (for tests that build a new scene);
+        /// like a new start of the program, PlayerPrefs are read again from their file.
+        /// </summary>
         public static void Reset()
         {
+            PlayerPrefs.Reload();
             foreach (GameObject root in GameObject.roots.ToList())
             {
                 DestroyNow(root);
