@@ -95,8 +95,8 @@ public static class SceneBuilder
         score.gameObject.AddComponent<SpriteAtlas>().sprites.AddRange(Enumerable.Range(0, 10).Select(i => Sprite(i.ToString())));
         score.imgUp.sprite = Sprite("up");
         score.imgDown.sprite = Sprite("down");
-        battleUI.dlgSwitchRound.imgRed.sprite = Sprite("turn_red");
-        battleUI.dlgSwitchRound.imgBlue.sprite = Sprite("turn_blue");
+        battleUI.dlgSwitchRound.imgRed.sprite = Sprite("banner_red");
+        battleUI.dlgSwitchRound.imgBlue.sprite = Sprite("banner_blue");
         battleUI.dlgSwitchRound.Speed = 2000f;
         battleUI.dlgSwitchRound.StayAfterSlide = 0.5f;
         battleUI.dlgSwitchRound.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, 200f);
