@@ -80,6 +80,21 @@ public class RulesTests
     }
 
     [Fact]
+    public void AMeleeKillerThatFollowsOntoAForestKeepsItsShieldWhenTheDeadArmyGoes()
+    {
+        Battle battle = Level1((0, 0, 1));
+        battle.AddArmy_edt(new CellPos(4, 4), 20, LordDCamp.Blue).Hurt(40);
+        ArmyCtrlBhr guard = ViewAt(4, 4);
+        guard.Blood.SetData(guard);
+        battle.PlaceArmy(new CellPos(3, 3), 2, 20);
+        GameScene.Run("click btnBeginFight");
+        Order(3, 3, 4, 4);
+        Until(() => guard == null);
+        Assert.Equal(2, ViewAt(4, 4).Id);
+        Assert.True(BattleHelper.DisplayMngr.Grid.GetCell(new CellPos(4, 4)).uiCtrlBhr.shieldEffectOb.activeSelf);
+    }
+
+    [Fact]
     public void TheEnemyTurnHandsBackToThePlayerWithOnlyItsTowerToAct()
     {
         Battle battle = Level1((0, 0, 1));

@@ -135,12 +135,13 @@ namespace HOT.Battle
 
         /// <summary>
         /// 销毁士兵。isDead: true when it died in battle (already removed by RemoveArmy), false when
-        /// it is taken off the map; both are destroyed the same way.
+        /// it is taken off the map; both are destroyed the same way. The cell's shield is refreshed,
+        /// not hidden: a melee killer may already stand on the cell.
         /// </summary>
         public void KillArmy(ArmyCtrlBhr ctrl, bool isDead)
         {
             armyLst.Remove(ctrl);
-            HideShieldEffect(ctrl.Pos);
+            RefreshShieldEffect(ctrl.Pos);
             ctrl.Destroy();
         }
 
