@@ -173,9 +173,13 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Destroys the whole scene at once and sets the clock back (for tests that build a new scene).</summary>
+        /// <summary>
+        /// Destroys the whole scene at once and sets the clock back (for tests that build a new scene);
+        /// like a new start of the program, PlayerPrefs are read again from their file.
+        /// </summary>
         public static void Reset()
         {
+            PlayerPrefs.Reload();
             foreach (GameObject root in GameObject.roots.ToList())
             {
                 DestroyNow(root);
@@ -185,7 +189,6 @@ namespace UnityEngine
             Time.time = 0f;
             Time.frameCount = 0;
             Resources.registered.Clear();
-            PlayerPrefs.Reload();
         }
 
         static List<MonoBehaviour> Live()

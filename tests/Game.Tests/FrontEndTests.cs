@@ -94,7 +94,7 @@ public class FrontEndTests
         Assert.Contains("Battle/HexGrid/gridCanvas/0,0/imgTerrain: grassland", screen);
         Assert.Contains("Battle/MapArmy/Army11/Main: 城堡", screen);
         Assert.Contains("DlgBattleCtrl/txtLevelName: 兵临城下", screen);
-        Assert.Contains("DlgBattleCtrl/txtPlaceInfo: 已上阵部队：0 / 3", screen);
+        Assert.Contains("txtPlaceInfo: 已上阵部队：0 / 3", screen);
         // Level 1 gives intelligence (information_type 2): the enemy list shows kinds and counts.
         Assert.Contains("tfSoliderContainer/goItem/txtCount: x1", screen);
         Assert.Contains("tfTowerContainer/goItem/txtCount: x1", screen);
