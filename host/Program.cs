@@ -54,7 +54,7 @@ public static class Program
                     EasyTouch.Pinch(F(a[1]));
                     break;
                 case "mouse":
-                    Input.SetMouse(new Vector3(F(a[1]), F(a[2]), 0), a[3] != "up", a[3] == "up");
+                    Input.SetMouse(new Vector3(F(a[1]), F(a[2]), 0), a[3] == "down", a[3] == "up");
                     break;
                 case "wait":
                     PlayerLoop.Run(F(a[1]));

@@ -91,12 +91,13 @@ public class BattleExtrasTests
         Assert.Equal(50, At(1, 1).CurEnergy);
 
         // With full energy the same report strikes with the skill: double damage, energy spent.
-        int castleHp = At(8, 4).CurHP;
+        // The castle is healed first, so the skill's damage can't finish it off.
+        At(8, 4).CurHP = 36;
         At(2, 0).CurEnergy = 100;
         GameScene.Run("click 2,0/imgTerrain", "click LauncherSwitch#2");
         Object.FindObjectOfType<Launcher>().onSelectTargets(new List<CellPos> { new CellPos(8, 4) });
         GameScene.Run("wait 3");
-        Assert.InRange(castleHp - At(8, 4).CurHP, 20, 26);
+        Assert.InRange(36 - At(8, 4).CurHP, 20, 26);
         Assert.Equal(0, At(2, 0).CurEnergy);
     }
 
