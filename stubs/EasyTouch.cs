@@ -1,6 +1,6 @@
 // Stands in for the EasyTouch plug-in (namespace HedgehogTeam.EasyTouch): the touch events the
 // game subscribes to, the touch count and the two-finger position. Here the touch screen is the
-// host: its tap, pinch and drag commands call Tap, Pinch and Drag below, which set the touch
+// host: its tap and pinch commands call Tap and Pinch below, which set the touch
 // state and raise the events.
 using System;
 using UnityEngine;
@@ -71,14 +71,6 @@ namespace HedgehogTeam.EasyTouch
             else if (delta > 0)
                 Raise(On_PinchOut, 2, g);
             Raise(On_PinchEnd, 2, g);
-        }
-
-        /// <summary>
-        /// One finger moved by delta: On_Drag.
-        /// </summary>
-        public static void Drag(Vector2 delta)
-        {
-            Raise(On_Drag, 1, new Gesture { deltaPosition = delta });
         }
 
         // A handler of an object that is gone (a scene that was torn down) is not called.
