@@ -29,12 +29,12 @@ public static class SceneBuilder
     /// <summary>Builds the scene and starts it: the start class wakes first, then the other roots.</summary>
     public static GameStart Build()
     {
-        GameObject start = Root("GameStart");
-        GameObject uiCanvas = Root("UICanvas", typeof(Canvas));
-        GameObject battleCanvas = Root("BattleCanvas", typeof(Canvas));
-        GameObject battle = Root("Battle");
-        GameObject rig = Root("CameraRig");
-        GameObject touch = Root("EasyTouch", typeof(EasyTouch));
+        GameObject start = Template("GameStart", null);
+        GameObject uiCanvas = Template("UICanvas", null, typeof(Canvas));
+        GameObject battleCanvas = Template("BattleCanvas", null, typeof(Canvas));
+        GameObject battle = Template("Battle", null);
+        GameObject rig = Template("CameraRig", null);
+        GameObject touch = Template("EasyTouch", null, typeof(EasyTouch));
         uiCanvas.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, Screen.height);
         battleCanvas.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, Screen.height);
 
@@ -245,13 +245,6 @@ public static class SceneBuilder
         {
             c.transform.SetParent(group, false);
         }
-    }
-
-    static GameObject Root(string name, params Type[] components)
-    {
-        GameObject go = Child(name, null, components);
-        go.SetActive(false);
-        return go;
     }
 
     /// <summary>An object with a RectTransform and the given components under parent.</summary>

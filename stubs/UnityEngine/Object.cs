@@ -87,11 +87,6 @@ namespace UnityEngine
                 PlayerLoop.delayedDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
             }
         }
-        public static void DestroyImmediate(Object obj)
-        {
-            PlayerLoop.DestroyNow(obj);
-        }
-        public static void DontDestroyOnLoad(Object obj) { }
         public static T FindObjectOfType<T>() where T : Object
         {
             foreach (GameObject go in GameObject.AllInHierarchy())
@@ -240,18 +235,6 @@ namespace UnityEngine
                 CollectInChildren(child.gameObject, includeInactive, found);
             }
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null)
-                {
-                    return c;
-                }
-            }
-            return default(T);
-        }
 
         /// <summary>Active objects only, by name or by a path's tail ('/').</summary>
         public static GameObject Find(string name)
@@ -292,7 +275,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive) { return gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
     }
 
     public class Transform : Component, IEnumerable
@@ -318,7 +300,6 @@ namespace UnityEngine
             get { return parentT; }
             set { SetParent(value, true); }
         }
-        public Transform root { get { return parentT == null ? this : parentT.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
@@ -383,7 +364,6 @@ namespace UnityEngine
         }
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public int GetSiblingIndex() { return parentT == null ? GameObject.roots.IndexOf(gameObject) : parentT.children.IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             if (parentT != null)
@@ -406,14 +386,6 @@ namespace UnityEngine
                 }
             }
             return t;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform c in children.ToList())
-            {
-                c.SetParent(null);
-            }
         }
 
         internal IEnumerable<GameObject> SelfAndDescendants()
@@ -440,8 +412,6 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta;
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin;
-        public Vector2 anchorMax;
 
         public Vector2 anchoredPosition
         {
@@ -458,8 +428,6 @@ namespace UnityEngine
             {
                 sizeDelta = r.sizeDelta;
                 pivot = r.pivot;
-                anchorMin = r.anchorMin;
-                anchorMax = r.anchorMax;
             }
         }
     }

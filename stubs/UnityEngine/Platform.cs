@@ -14,8 +14,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.Error.WriteLine(message); }
-        public static void LogWarning(object message) { Console.Error.WriteLine(message); }
-        public static void LogError(object message) { Console.Error.WriteLine(message); }
         public static void LogException(Exception e) { Console.Error.WriteLine("Exception: " + e); }
     }
 

@@ -370,6 +370,5 @@ namespace UnityEngine
         public static float deltaTime = 1f / 30f;
         public static float time;
         public static int frameCount;
-        public static float timeScale = 1f;
     }
 }

@@ -65,8 +65,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         public Vector3[] points = new Vector3[2];
-        public Color startColor = Color.white;
-        public Color endColor = Color.white;
 
         public int positionCount
         {
@@ -130,8 +128,6 @@ namespace UnityEngine
     /// <summary>Looks straight down: screen = world x, z relative to the camera, plus half the screen size.</summary>
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f;
-
         public static Camera main
         {
             get { return Object.FindObjectOfType<Camera>(); }

@@ -14,8 +14,6 @@ namespace UnityEngine
     public class CanvasGroup : Component
     {
         public float alpha = 1f;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 }
 
@@ -144,7 +142,6 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Image : Graphic
@@ -209,7 +206,6 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         public string text = "";
-        public Text textComponent;
     }
 
     public class Scrollbar : Selectable
@@ -221,7 +217,6 @@ namespace UnityEngine.UI
     {
         public RectTransform content;
         public Scrollbar horizontalScrollbar;
-        public Scrollbar verticalScrollbar;
     }
 
     public class ContentSizeFitter : Behaviour
