@@ -50,6 +50,12 @@ public static class Program
                 case "tap":
                     EasyTouch.Tap(new Vector2(F(a[1]), F(a[2])));
                     break;
+                case "fingerdrag":
+                    EasyTouch.Drag(new Vector2(F(a[1]), F(a[2])));
+                    break;
+                case "wheel":
+                    Input.SetWheel(F(a[1]));
+                    break;
                 case "pinch":
                     EasyTouch.Pinch(F(a[1]));
                     break;

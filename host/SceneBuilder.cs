@@ -59,7 +59,7 @@ public static class SceneBuilder
         cellCtrl.imgTerrain.gameObject.AddComponent<PolygonClick>();
         cellCtrl.posTxt.gameObject.SetActive(false);
         foreach (GameObject effect in new[] { cellCtrl.swampEffectOb, cellCtrl.forestEffectOb, cellCtrl.mountainEffectOb, cellCtrl.shieldEffectOb,
-            cellCtrl.brokenShieldEffectOb, cellCtrl.smokeBombEffectOb, cellCtrl.doubleSwordEffectOb, cellCtrl.hexEdgeLine, cellCtrl.imgForbid.gameObject, cellCtrl.imgHighlight.gameObject })
+            cellCtrl.brokenShieldEffectOb, cellCtrl.smokeBombEffectOb, cellCtrl.doubleSwordEffectOb, cellCtrl.hexEdgeLine, cellCtrl.imgForbid.gameObject, cellCtrl.imgHighlight.gameObject, cellCtrl.imgVisionMask.gameObject })
         {
             effect.SetActive(false);
         }
@@ -95,6 +95,7 @@ public static class SceneBuilder
         score.gameObject.AddComponent<SpriteAtlas>().sprites.AddRange(Enumerable.Range(0, 10).Select(i => Sprite(i.ToString())));
         score.imgUp.sprite = Sprite("up");
         score.imgDown.sprite = Sprite("down");
+        battleUI.dlgWin.txtFullScore.text = "full score";
         battleUI.dlgSwitchRound.imgRed.sprite = Sprite("banner_red");
         battleUI.dlgSwitchRound.imgBlue.sprite = Sprite("banner_blue");
         battleUI.dlgSwitchRound.Speed = 2000f;
@@ -162,7 +163,11 @@ public static class SceneBuilder
         close.onClick.AddListener(() => tutorials.SetActive(false));
 
         GameObject tip = Child("DlgTip", uiCanvas.transform, typeof(WarningDlg));
-        Pairs(tip, ("Panel", Child("Panel", tip.transform)), ("Text", Template("Text", tip.transform, typeof(Text), typeof(Animator), typeof(WarningTipCtrlBhr))));
+        GameObject tipText = Template("Text", tip.transform, typeof(Text), typeof(Animator), typeof(WarningTipCtrlBhr));
+        // The tip's clip: two seconds on screen, then its end event hides the tip.
+        tipText.GetComponent<Animator>().clipLength = 2f;
+        tipText.GetComponent<Animator>().clipEndEvent = "OnPlayEnd";
+        Pairs(tip, ("Panel", Child("Panel", tip.transform)), ("Text", tipText));
         tip.SetActive(false);
 
         GameObject infoMngr = Child("ArmyInfoManager", uiCanvas.transform);

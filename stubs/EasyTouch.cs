@@ -1,7 +1,7 @@
 // Stands in for the EasyTouch plug-in (namespace HedgehogTeam.EasyTouch): the touch events the
 // game subscribes to, the touch count and the two-finger position. Here the touch screen is the
-// host: its tap and pinch commands call Tap and Pinch below, which set the touch
-// state and raise the events.
+// host: its tap, pinch and fingerdrag commands call Tap, Pinch and Drag below, which set the
+// touch state and raise the events.
 using System;
 using UnityEngine;
 
@@ -57,6 +57,14 @@ namespace HedgehogTeam.EasyTouch
         public static void Tap(Vector2 pos)
         {
             Raise(On_TouchUp, 1, new Gesture { position = pos });
+        }
+
+        /// <summary>
+        /// One finger dragged by delta: On_Drag.
+        /// </summary>
+        public static void Drag(Vector2 delta)
+        {
+            Raise(On_Drag, 1, new Gesture { deltaPosition = delta });
         }
 
         /// <summary>

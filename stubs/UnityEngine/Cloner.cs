@@ -45,8 +45,6 @@ namespace UnityEngine
             GameObject go = new GameObject(true);
             go.name = src.name;
             go.active = src.active;
-            go.tag = src.tag;
-            go.layer = src.layer;
             map[src] = go;
             foreach (Component c in src.components.Where(c => !c.destroyed))
             {

@@ -55,14 +55,6 @@ namespace UnityEngine
         {
             return (T)Instantiate((Object)original, parent);
         }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T copy = Instantiate(original);
-            Transform t = copy is GameObject ? (copy as GameObject).transform : (copy as Component).transform;
-            t.position = position;
-            t.rotation = rotation;
-            return copy;
-        }
         public static Object Instantiate(Object original)
         {
             return Instantiate(original, null);
@@ -78,13 +70,6 @@ namespace UnityEngine
             if (obj != null)
             {
                 PlayerLoop.pendingDestroy.Add(obj);
-            }
-        }
-        public static void Destroy(Object obj, float t)
-        {
-            if (obj != null)
-            {
-                PlayerLoop.delayedDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
             }
         }
         public static T FindObjectOfType<T>() where T : Object
@@ -111,10 +96,6 @@ namespace UnityEngine
         internal bool active = true;
 
         public Transform transform { get; internal set; }
-        public string tag = "Untagged";
-        public int layer;
-
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -122,13 +103,6 @@ namespace UnityEngine
             transform.gameObject = this;
             components.Add(transform);
             roots.Add(this);
-        }
-        public GameObject(string name, params Type[] types) : this(name)
-        {
-            foreach (Type t in types)
-            {
-                AddComponent(t);
-            }
         }
         internal GameObject(bool bare) { }
 
@@ -266,7 +240,6 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public virtual Transform transform { get { return gameObject.transform; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
@@ -277,7 +250,7 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
@@ -302,7 +275,6 @@ namespace UnityEngine
         }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         /// <summary>The parent's position plus the local one: no rotation or scale.</summary>
         public Vector3 position
@@ -327,7 +299,6 @@ namespace UnityEngine
         }
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 InverseTransformPoint(Vector3 p) { return p - position; }
-        public Vector3 TransformPoint(Vector3 p) { return p + position; }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)

@@ -137,28 +137,31 @@ namespace UnityEngine
         public static int height = 720;
     }
 
-    /// <summary>Mouse state that the host sets; a press or release lasts one frame.</summary>
+    /// <summary>Mouse state that the host sets; a release or a turn of the wheel lasts one frame.</summary>
     public static class Input
     {
         public static Vector3 mousePosition;
-        static bool held, down, up;
+        static bool held, up;
+        static float wheel;
 
         public static void SetMouse(Vector3 position, bool pressed, bool released)
         {
             mousePosition = position;
-            down = pressed;
             up = released;
             held = pressed || (held && !released);
         }
+        public static void SetWheel(float delta)
+        {
+            wheel = delta;
+        }
         internal static void EndFrame()
         {
-            down = false;
             up = false;
+            wheel = 0f;
         }
 
         public static bool GetMouseButton(int button) { return button == 0 && held; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
-        public static float GetAxis(string axis) { return 0f; }
+        public static float GetAxis(string axis) { return axis == "Mouse ScrollWheel" ? wheel : 0f; }
     }
 }

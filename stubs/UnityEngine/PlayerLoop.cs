@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's player loop: lifecycle calls (Awake, OnEnable, Start, Update,
-// LateUpdate, OnDisable, OnDestroy, OnApplicationQuit), coroutines, deferred destroys and the
-// clock. The host and the tests drive it with PlayerLoop.Frame().
+// LateUpdate, OnDisable, OnDestroy, OnApplicationQuit), coroutines, animation end events, deferred
+// destroys and the clock. The host and the tests drive it with PlayerLoop.Frame().
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -104,7 +104,6 @@ namespace UnityEngine
     public static class PlayerLoop
     {
         internal static readonly List<Object> pendingDestroy = new List<Object>();
-        internal static readonly List<KeyValuePair<Object, float>> delayedDestroy = new List<KeyValuePair<Object, float>>();
 
         /// <summary>One frame: Start, Update, coroutines, LateUpdate, then the end of the frame.</summary>
         public static void Frame()
@@ -132,6 +131,19 @@ namespace UnityEngine
                 }
             }
             RunCoroutines(false);
+            // Animation events: a clip that has played to its end calls its end event; one whose
+            // object went inactive has stopped.
+            foreach (Animator a in Animator.playing.Where(a => !a.isActiveAndEnabled || a.clipEnd <= Time.time + 1e-4f).ToList())
+            {
+                Animator.playing.Remove(a);
+                if (a.isActiveAndEnabled)
+                {
+                    foreach (MonoBehaviour b in a.GetComponents<MonoBehaviour>())
+                    {
+                        Lifecycle.Call(b, a.clipEndEvent);
+                    }
+                }
+            }
             foreach (MonoBehaviour b in Live())
             {
                 if (b.started && b.isActiveAndEnabled)
@@ -140,11 +152,6 @@ namespace UnityEngine
                 }
             }
             RunCoroutines(true);
-            foreach (KeyValuePair<Object, float> d in delayedDestroy.Where(d => d.Value <= Time.time + 1e-4f).ToList())
-            {
-                delayedDestroy.Remove(d);
-                pendingDestroy.Add(d.Key);
-            }
             while (pendingDestroy.Count > 0)
             {
                 Object o = pendingDestroy[0];
@@ -185,7 +192,7 @@ namespace UnityEngine
                 DestroyNow(root);
             }
             pendingDestroy.Clear();
-            delayedDestroy.Clear();
+            Animator.playing.Clear();
             Time.time = 0f;
             Time.frameCount = 0;
             Resources.registered.Clear();

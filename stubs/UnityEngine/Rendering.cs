@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's rendering, camera and physics classes (Camera, Ray, RaycastHit,
 // Physics, Collider, Mesh, renderers, LineRenderer, TextMesh, Animator, ParticleSystem, Sprite,
-// Texture, Material): nothing is drawn; they hold what the game sets on them.
+// Texture, Material): nothing is drawn; they hold what the game sets on them, and an Animator plays
+// the length of the clip that the scene gives it.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -80,14 +81,32 @@ namespace UnityEngine
         public Color color = Color.white;
     }
 
+    /// <summary>
+    /// Holds its parameters; a trigger plays the clip that the scene gives it (clipLength seconds),
+    /// whose end event calls clipEndEvent on the object's behaviours (PlayerLoop).
+    /// </summary>
     public class Animator : Behaviour
     {
+        internal static readonly List<Animator> playing = new List<Animator>();
+
         public Dictionary<string, int> integers = new Dictionary<string, int>();
 
         public string trigger;
+        public float clipLength;
+        public string clipEndEvent;
+        internal float clipEnd;
 
         public void SetInteger(string name, int value) { integers[name] = value; }
-        public void SetTrigger(string name) { trigger = name; }
+        public void SetTrigger(string name)
+        {
+            trigger = name;
+            if (clipLength > 0f)
+            {
+                clipEnd = Time.time + clipLength;
+                playing.Remove(this);
+                playing.Add(this);
+            }
+        }
     }
 
     public class ParticleSystem : Component

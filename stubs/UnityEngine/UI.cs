@@ -27,8 +27,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke()
         {
             foreach (UnityAction a in listeners.ToList())
@@ -43,8 +41,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> a in listeners.ToList())
@@ -61,7 +57,6 @@ namespace UnityEngine.EventSystems
     {
         public Vector2 position;
         public Vector2 delta;
-        public GameObject pointerPress;
     }
 
     public interface IPointerClickHandler
@@ -87,13 +82,13 @@ namespace UnityEngine.EventSystems
     {
         public static void Click(GameObject go)
         {
-            PointerEventData data = new PointerEventData { pointerPress = go };
+            PointerEventData data = new PointerEventData();
             Send<IPointerClickHandler>(go, h => h.OnPointerClick(data));
         }
 
         public static void Drag(GameObject go, Vector2 delta)
         {
-            PointerEventData data = new PointerEventData { pointerPress = go, delta = delta };
+            PointerEventData data = new PointerEventData { delta = delta };
             Send<IBeginDragHandler>(go, h => h.OnBeginDrag(data));
             Send<IDragHandler>(go, h => h.OnDrag(data));
         }
@@ -101,7 +96,7 @@ namespace UnityEngine.EventSystems
         static void Send<T>(GameObject go, Action<T> call)
         {
             UI.Graphic[] graphics = go.GetComponents<UI.Graphic>();
-            if (!go.activeInHierarchy || graphics.Length > 0 && !graphics.Any(g => g.isActiveAndEnabled && g.raycastTarget))
+            if (!go.activeInHierarchy || graphics.Length > 0 && !graphics.Any(g => g.isActiveAndEnabled))
             {
                 return;
             }
@@ -134,7 +129,6 @@ namespace UnityEngine.UI
     public class Graphic : Behaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
 
         public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
@@ -152,7 +146,6 @@ namespace UnityEngine.UI
 
     public class Selectable : Behaviour
     {
-        public bool interactable = true;
         public Graphic targetGraphic;
 
         public Image image { get { return targetGraphic as Image ?? GetComponent<Image>(); } }
@@ -166,10 +159,7 @@ namespace UnityEngine.UI
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (interactable)
-            {
-                onClick.Invoke();
-            }
+            onClick.Invoke();
         }
     }
 
@@ -196,10 +186,7 @@ namespace UnityEngine.UI
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (interactable)
-            {
-                isOn = !isOn;
-            }
+            isOn = !isOn;
         }
     }
 

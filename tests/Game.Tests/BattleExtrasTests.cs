@@ -276,5 +276,12 @@ public class BattleExtrasTests
         Assert.Equal(-65.5f, camera.stick.localPosition.z, 3);
         GameScene.Run("pinch -200");
         Assert.Equal(-106.5f, camera.stick.localPosition.z, 3);
+        // The wheel zooms as far as stickMaxZoom; a finger drag pans until the map's edge.
+        GameScene.Run("wheel 0.5");
+        Assert.Equal(-45f, camera.stick.localPosition.z, 3);
+        GameScene.Run("fingerdrag -100 0");
+        Assert.Equal(x, camera.transform.localPosition.x, 3);
+        GameScene.Run("fingerdrag 10000 0");
+        Assert.Equal(0f, camera.transform.localPosition.x, 3);
     }
 }

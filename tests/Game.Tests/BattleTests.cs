@@ -88,9 +88,14 @@ public class BattleTests
         GameScene.Run("click 0,0/imgTerrain", "click btnReplace", "click btnIcon#2");
         Assert.Equal(3, ViewAt(0, 0).Id);
         Assert.Contains("tfItem/icon: 3", GameScene.Show("goPlaceArmy"));
-        GameScene.Run("click 0,0/imgTerrain", "click btnRemove");
+        GameScene.Run("click 0,0/imgTerrain", "click btnArmyDetail", "click btnRemove");
         Assert.Null(ViewAt(0, 0));
-        Assert.Contains("已上阵部队：0 / 3", GameScene.Show("goPlaceArmy"));
+        string ctrl = GameScene.Show("BattleCanvas");
+        Assert.Contains("已上阵部队：0 / 3", ctrl);
+        Assert.DoesNotContain("btnRemove", ctrl);
+        Assert.DoesNotContain("btnReplace", ctrl);
+        Assert.DoesNotContain("btnArmyDetail", ctrl);
+        Assert.DoesNotContain("DlgArmyDetail", ctrl);
 
         GameScene.Run("click 2,0/imgTerrain", "click btnInfo#3");
         Assert.Contains("txtName: 投石车", GameScene.Show("DlgArmyInfo"));

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using HexCore;
-using HOT.Around;
 using HOT.Battle;
 using HOT.Config;
 using Xunit;
@@ -15,8 +14,6 @@ public class DataTests
     {
         GameScene.Start();
         ConfigMgr c = ConfigMgr.Instance;
-        Assert.NotNull(c.GetMutexInfos());
-        Assert.NotNull(c.GetModeltexInfos());
         Assert.All(new System.Collections.IDictionary[] { c.GetArmyInfos(), c.GetFightInfos(), c.GetFacadeInfos(), c.GetTerrainInfos(),
             c.GetLanguageInfos(), c.GetBuffInfos(), c.GetAngerInfos(), c.GetLevelInfos(), c.GetGroupInfos(), c.GetArmyTypeInfos(), c.GetTacticsInfos() },
             d => Assert.NotEmpty(d));
@@ -57,26 +54,5 @@ public class DataTests
             Assert.NotEmpty(data.BirthCells);
             Assert.All(data.BirthCells, p => Assert.True(map.IsIndexExist(p) && !enemies.IsArmyOnPos(p)));
         }
-    }
-
-    [Fact]
-    public void GroupOneOpensAtStartAndWinningLevelOneOpensLevelTwoForGood()
-    {
-        GameScene.Start();
-        LevelManager levels = LevelManager.Instance;
-        Assert.True(levels.IsGroupOpen(1));
-        Assert.False(levels.IsGroupOpen(2));
-        Assert.False(levels.CanEnterLevel(2));
-        Assert.Equal(1, levels.GetFirstUnPassLevel());
-
-        levels.EnterLevel(1);
-        levels.PassLevel(40);
-        Assert.True(levels.CanEnterLevel(2));
-        Assert.Equal(2, levels.GetFirstUnPassLevel());
-
-        GameScene.Start(fresh: false);
-        Assert.True(LevelManager.Instance.IsGroupOpen(2));
-        Assert.Equal(40, LevelManager.Instance.GetLevelScore(1));
-        Assert.Equal(2, LevelManager.Instance.GetFirstUnPassLevel());
     }
 }

@@ -10,8 +10,15 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The map editor (issue 9) and the test panel, driven with the host's commands.</summary>
-public class EditorTests
+public class EditorTests : IDisposable
 {
+    readonly TextWriter stderr = Console.Error;
+
+    public void Dispose()
+    {
+        Console.SetError(stderr);
+    }
+
     static readonly CellPos A = new CellPos(3, 1), B = new CellPos(5, 1), C = new CellPos(1, 1);
 
     /// <summary>Logs in with the game's log captured; the log must show no exception at the end.</summary>

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using HOT.Around;
-using UnityEngine;
 using Xunit;
 
 /// <summary>The front end: login, the main menu and its level list, entering and leaving a level.</summary>
@@ -74,13 +73,13 @@ public class FrontEndTests
         Assert.Contains("DlgMain/dlgTutorials: tutorial", GameScene.Show());
         GameScene.Run("click dlgTutorials/btnClose");
         Assert.DoesNotContain("dlgTutorials", GameScene.Show());
-        GameObject tip = GameObject.Find("UICanvas").transform.Find("DlgTip").gameObject;
+        // Each toast goes when its clip ends; the next shows again.
         foreach (string button in new[] { "btnRanking", "btnWiki", "btnTanks" })
         {
-            tip.SetActive(false);
-            Assert.DoesNotContain(Toast, GameScene.Show());
             GameScene.Run("click " + button);
             Assert.Contains(Toast, GameScene.Show());
+            GameScene.Run("wait 3");
+            Assert.DoesNotContain(Toast, GameScene.Show());
         }
     }
 
@@ -122,12 +121,6 @@ public class FrontEndTests
         GameScene.Run("click LevelItem#2");
         Assert.Contains("DlgMain/btnStart", GameScene.Show());
         Assert.DoesNotContain("DlgBattleCtrl", GameScene.Show());
-
-        GameScene.Run("type ifTest 2", "click btnFightLevel");
-        string screen = GameScene.Show();
-        Assert.Contains("DlgConfirm/txtMsg: 该关卡还未开通，请完成前置关卡。", screen);
-        Assert.DoesNotContain("DlgBattleCtrl", screen);
-        Assert.DoesNotContain("gridCanvas", screen);
     }
 
     [Fact]

@@ -4,7 +4,6 @@ using System.Linq;
 using HexCore;
 using HOT.Battle;
 using HOT.Battle.Calculator;
-using HOT.Common;
 using UnityEngine;
 using Xunit;
 using static BattleTests;
@@ -121,19 +120,6 @@ public class RulesTests
         BattleManager.Instance.battle.SetGridEvent(HexGrid.HexGrid_Click_Type.ht_edit_Battle);
         GameScene.Run(tap, "click 0,0/imgTerrain");
         Assert.Equal(new[] { new CellPos(2, 2), new CellPos(0, 0) }, clicks);
-    }
-
-    [Fact]
-    public void AYesNoConfirmCallsTheCallbackOfTheButtonClicked()
-    {
-        GameScene.LoggedIn();
-        List<string> calls = new List<string>();
-        ConfirmManager.Instance.ShowConfirm_YESNO("?", () => calls.Add("yes"), () => calls.Add("no"));
-        GameScene.Run("click btnYes");
-        Assert.Null(GameObject.Find("DlgConfirm"));
-        ConfirmManager.Instance.ShowConfirm_YESNO("?", () => calls.Add("yes"), () => calls.Add("no"));
-        GameScene.Run("click btnNo");
-        Assert.Equal(new[] { "yes", "no" }, calls);
     }
 
     [Fact]

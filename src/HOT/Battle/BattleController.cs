@@ -157,7 +157,7 @@ namespace HOT.Battle
             }
 
             BattleManager.Instance.battle.UnPlaceArmy(army);
-            BattleManager.Instance.battle.SetArmySelected(null, true);
+            SetArmySelected(null);
         }
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace HOT.Battle
             }
 
             BattleManager.Instance.battle.UnPlaceArmy(army);
-            BattleManager.Instance.battle.SetArmySelected(null, true);
+            SetArmySelected(null);
         }
 
         /// <summary>
