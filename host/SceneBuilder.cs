@@ -1,6 +1,6 @@
 // The host's part of Unity: builds the scene that Unity would load from the game's scene file (its
 // roots, their components and the fields a scene would fill) and registers the prefabs that
-// Resources.Load serves. See shared/DESIGN.md, "The scene the host builds".
+// Resources.Load serves.
 using System;
 using System.Collections.Generic;
 using System.Linq;

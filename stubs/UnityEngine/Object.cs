@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's object model (UnityEngine.Object, GameObject, Component, Transform,
 // RectTransform, Behaviour, MonoBehaviour): a scene of game objects whose components get Unity's
-// lifecycle calls from the frame loop in PlayerLoop.cs. See shared/DESIGN.md for the rules.
+// lifecycle calls from the frame loop in PlayerLoop.cs.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -9,7 +9,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The map editor (issue 9) and the test panel, driven with the host's commands.</summary>
+/// <summary>The map editor and the test panel, driven with the host's commands.</summary>
 public class EditorTests : IDisposable
 {
     readonly TextWriter stderr = Console.Error;
