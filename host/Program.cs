@@ -88,7 +88,7 @@ public static class Program
         int hash = name.LastIndexOf('#');
         string tail = hash > 0 ? name.Substring(0, hash) : name;
         GameObject go = GameObject.AllInHierarchy().Where(g => g.activeInHierarchy)
-            .Where(g => ("/" + Path(g.transform)).EndsWith("/" + tail, StringComparison.Ordinal))
+            .Where(g => g.transform.PathEndsWith(tail))
             .Skip(hash > 0 ? int.Parse(name.Substring(hash + 1)) - 1 : 0).FirstOrDefault();
         if (go == null)
         {
@@ -115,7 +115,7 @@ public static class Program
                 : null;
             if (!string.IsNullOrEmpty(text))
             {
-                sb.Append(Path(go.transform)).Append(": ").Append(text.Replace("\n", " ")).Append('\n');
+                sb.Append(go.transform.Path).Append(": ").Append(text.Replace("\n", " ")).Append('\n');
             }
         }
         return sb.ToString();
@@ -139,10 +139,5 @@ public static class Program
             }
         }
         return false;
-    }
-
-    static string Path(Transform t)
-    {
-        return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
     }
 }

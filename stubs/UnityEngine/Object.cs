@@ -371,8 +371,10 @@ namespace UnityEngine
             }
         }
 
-        internal string Path { get { return parentT == null ? gameObject.name : parentT.Path + "/" + gameObject.name; } }
-        internal bool PathEndsWith(string tail)
+        /// <summary>The names from the root down, joined by '/'.</summary>
+        public string Path { get { return parentT == null ? gameObject.name : parentT.Path + "/" + gameObject.name; } }
+        /// <summary>The path is tail, or ends with '/' and tail.</summary>
+        public bool PathEndsWith(string tail)
         {
             string p = Path;
             return p == tail || p.EndsWith("/" + tail, StringComparison.Ordinal);
