@@ -303,6 +303,9 @@ namespace HexCore
             cellLst = null;
             cellLst = null;
 
+            // Unity destroys the object only at the end of the frame; this keeps LateUpdate from
+            // rebuilding with the fields set to null above.
+            enabled = false;
             Destroy(gameObject);
         }
         /// <summary>

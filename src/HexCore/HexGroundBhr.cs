@@ -17,6 +17,10 @@ namespace HexCore
         {
             EasyTouch.On_TouchUp += On_TouchUP;
         }
+        void OnDestroy()
+        {
+            EasyTouch.On_TouchUp -= On_TouchUP;
+        }
         private void On_TouchUP(Gesture gesture)
         {
             Ray ray = Camera.main.ScreenPointToRay(gesture.position);

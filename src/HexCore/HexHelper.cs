@@ -177,7 +177,7 @@ namespace HexCore
                     int x = fristPathCell.nowCell.x + HexDefine.go[n, 0];
                     int y = fristPathCell.nowCell.y + HexDefine.go[n, 1];
                     CellPos neighborPos = new CellPos(x, y);
-                    if (pathRecorder.IsExist(neighborPos))
+                    if (pathRecorder.IsExist(neighborPos) || IsObatcle(neighborPos, hexMap))//已到过、障碍或棋盘外
                     {
                         continue;
                     }

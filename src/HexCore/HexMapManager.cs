@@ -73,10 +73,10 @@ namespace HexCore
         public void RemoveMap(string Mapid)
         {
             HexMap map = this.GetMap(Mapid);
-            if (map != null)
+            if (IsMapidExist(Mapid))
             {
-                // GetMap may have returned a fallback map; in that case the Remove does nothing
-                // but the fallback map is still destroyed.
+                // Only a map under this id is removed and destroyed; GetMap's fallback to another
+                // map is never taken here.
                 DicMaps.Remove(Mapid);
                 map.Destroy(); // 资源释放
             }
@@ -123,8 +123,10 @@ namespace HexCore
 
         public HexMap CreateMapFromJson(string str, bool AddToMngr = true)
         {
-            // AddToMngr is ignored; the loaded map is always added, and a taken id throws.
+            // Only with AddToMngr is the loaded map added, and then a taken id throws.
             HexMap map = HexSerial.Load(str);
+            if (!AddToMngr)
+                return map;
             CheckMapid(map.id);
             DicMaps.Add(map.id, map);
             return map;

@@ -53,12 +53,12 @@ namespace HexCore
 
         public static Vector3 GetFirstSolidCorner(HexDirection direction)
         {
-            return corners[(int)direction];
+            return corners[(int)direction] * solidFactor;
         }
 
         public static Vector3 GetSecondSolidCorner(HexDirection direction)
         {
-            return corners[(int)direction + 1];
+            return corners[(int)direction + 1] * solidFactor;
         }
 
         /// <summary>
