@@ -37,6 +37,7 @@ public class AnimationPlayer : MonoBehaviour
     private const int Move = 6;
     private const int Strike = 7;
     ArmyCtrlBhr army;
+    bool dying;
 
     /// <summary>
     /// Needs an ArmyCtrlBhr on the same object; DoDie and PlayStrikeEffect use it.
@@ -77,6 +78,7 @@ public class AnimationPlayer : MonoBehaviour
     public void DoDie(Action<ArmyCtrlBhr> OnPlayEnd)
     {
         Animator.SetInteger("state", Die);
+        dying = true;
         BattleHelper.DisplayMngr.Armys.RemoveArmy(army);
         StartCoroutine(PlayDieEffect(OnPlayEnd));
         // Red armies get the died-panel effect; other armies show KillEffect.
@@ -217,12 +219,15 @@ public class AnimationPlayer : MonoBehaviour
 
     /// <summary>
     /// Calls that overlap are not cancelled; whichever coroutine finishes last sets Stand, even
-    /// over a newer state.
+    /// over a newer state, but never over Die.
     /// </summary>
     IEnumerator _DoStand(float time)
     {
         yield return new WaitForSeconds(time);
-        Animator.SetInteger("state", Stand);
+        if (!dying)
+        {
+            Animator.SetInteger("state", Stand);
+        }
     }
 
     /// <summary>

@@ -234,6 +234,10 @@ public class DlgArmyInfo : MonoBehaviour {
     private string CreateSKillHint(int armyid)
     {
         AngerInfo angerInfo = InfoHelper.GetAngerInfoByArmyID(armyid);
+        if (null == angerInfo)
+        {
+            return "<b>无</b>";
+        }
 
         string content = string.Format("<b>{0}</b>", angerInfo.name);
         content += "\n";

@@ -44,10 +44,10 @@ public class DlgNewMission : MonoBehaviour
 
         if (OnNewMission != null)
         {
-            // int.Parse throws on empty or non-numeric input, and there is no range check; zero or
-            // negative sizes go straight through.
-            int vrows = int.Parse(ifRowCnt.text);
-            int vcols = int.Parse(ifColumnCnt.text);
+            // Sizes that are empty, not numbers, or not above zero block creation the same way.
+            int vrows, vcols;
+            if (!int.TryParse(ifRowCnt.text, out vrows) || !int.TryParse(ifColumnCnt.text, out vcols) || vrows <= 0 || vcols <= 0)
+                return;
             // Columns are passed before rows, matching how NewMission uses its arguments in
             // CreateMap.
             OnNewMission(ifMissionID.text, vcols, vrows);

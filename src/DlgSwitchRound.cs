@@ -49,12 +49,13 @@ public class DlgSwitchRound : MonoBehaviour
     }
 
     /// <summary>
-    /// Restarts from the top and cancels a slide already running; any earlier end callback is
-    /// replaced.
+    /// Restarts from the top and cancels a slide already running or its pending close; any
+    /// earlier end callback is replaced.
     /// </summary>
     public void DoSilde(WhosTurn wt, System.Action EndCall)
     {
         Running = false;
+        StopAllCoroutines();
         CurWT = wt; 
         OnEnd = EndCall;
 

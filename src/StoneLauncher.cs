@@ -99,9 +99,9 @@ public class StoneLauncher : Launcher
         HexCell endCell = BattleHelper.DataMngr.MapMngr.GetMap("default").GetCell(endPos);
         if (endCell != null)
         {
-            // Only a landing 2 or 3 cells away counts as a target; any other distance marks the
-            // cell as forbidden and reports an empty list.
-            if (distance >= 2 && distance <= 3)
+            // Only a landing within the army's min_range and max_range counts as a target; any
+            // other distance marks the cell as forbidden and reports an empty list.
+            if (distance >= ArmyCtrl.Data.FightInfo.min_range && distance <= ArmyCtrl.Data.FightInfo.max_range)
             {
                 BattleHelper.DisplayMngr.Grid.SetCellHighlight(endCell.index, Color.green, true);
                 targets.Add(endPos);

@@ -102,6 +102,35 @@ public class BattleExtrasTests
     }
 
     [Fact]
+    public void LauncherAimsWithinTheArmysOwnRange()
+    {
+        Fight(("1,1", 3));
+        // With a minimum range of 1 the next cell is a target, not forbidden.
+        HOT.Config.ConfigMgr.Instance.GetFight(7).min_range = 1;
+        CellPos cat = new CellPos(1, 1), next = new CellPos(3, 1);
+        GameScene.Run("click 1,1/imgTerrain", "click LauncherSwitch", Aim(cat, next, "down"), Aim(cat, next, "move"));
+        Assert.Contains("3,1/imgHighlight: highlight", GameScene.Show("gridCanvas"));
+    }
+
+    [Fact]
+    public void AnArmyKilledRightAfterItsHitKeepsItsDeathUntilItGoes()
+    {
+        // Two skill stones (20-26 each) kill the castle (36 hit points).
+        Fight(("1,1", 3), ("2,0", 3));
+        ArmyCtrlBhr castle = BattleTests.ViewAt(8, 4);
+        At(1, 1).CurEnergy = 100;
+        At(2, 0).CurEnergy = 100;
+        GameScene.Run("click 1,1/imgTerrain", "click LauncherSwitch");
+        Object.FindObjectOfType<Launcher>().onSelectTargets(new List<CellPos> { new CellPos(8, 4) });
+        GameScene.Run("wait 3", "click 2,0/imgTerrain", "click LauncherSwitch#2");
+        Object.FindObjectOfType<Launcher>().onSelectTargets(new List<CellPos> { new CellPos(8, 4) });
+        BattleTests.Until(() => castle.Blood.IsDie());
+        // The hit's return to Stand (0.5 s) comes before the death ends (1 s).
+        GameScene.Run("wait 0.7");
+        Assert.Equal(4, castle.AnimPlayer.Animator.integers["state"]);
+    }
+
+    [Fact]
     public void EnergyFillsWithAttacksAndFullEnergyStrikesWithTheSkillAndItsBuffs()
     {
         Fight(("1,1", 2));
@@ -235,6 +264,11 @@ public class BattleExtrasTests
         Assert.Contains("goAttackCD/txtAttackCD: 0", info);
         Assert.DoesNotContain("goArmyInfo", info);
         Assert.DoesNotContain("goMotion", info);
+
+        // Army 17 has no anger skill: its skill tip says so.
+        Object.FindObjectOfType<DlgArmyInfo>().SetData(17);
+        GameScene.Run("click goArmyInfo/btnSkill");
+        Assert.Contains("btnSkill/DlgHintSizeFilter/txtHint: <b>无</b>", GameScene.Show("DlgArmyInfo"));
     }
 
     [Fact]

@@ -172,7 +172,8 @@ public class BattleTests
     {
         StartWithScores("{\"1\":160,\"2\":0}");
         Place(1, 3, 1);
-        GameScene.Run("click btnBeginFight", "click btnNext");
+        // The turn ends while the player's banner still stays; the enemy's banner gets its own stay.
+        GameScene.Run("click btnBeginFight", "wait 0.3", "click btnNext", "wait 0.3");
         // BlueAct shows the red image, RedAct the blue one.
         Assert.Contains("DlgSwitchRound/imgRed: banner_red", GameScene.Show("BattleCanvas"));
         Assert.NotNull(ViewAt(6, 2));

@@ -87,6 +87,8 @@ public class EditorTests : IDisposable
         Assert.Contains("ifColumnCnt: 10", dialog);
         GameScene.Run("click btnCreate");
         Assert.False(BattleManager.Instance.IsExistBattle());
+        GameScene.Run("type ifMissionID m1", "type ifRowCnt x", "click btnCreate", "type ifRowCnt 0", "click btnCreate");
+        Assert.False(BattleManager.Instance.IsExistBattle());
 
         GameScene.Run("type ifMissionID m1", "type ifRowCnt 4", "type ifColumnCnt 6", "click btnCreate");
         string screen = GameScene.Show();
