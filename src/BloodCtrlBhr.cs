@@ -38,19 +38,20 @@ public class BloodCtrlBhr : MonoBehaviour
     {
         this.army = army;
         curHP = army.Data.CurHP;
-        // The maximum is taken from the current HP at SetData time, so a bar set up on an army
-        // that is already damaged starts out full.
-        totalHP = army.Data.CurHP;
+        // The maximum is the army's configured HP, so a bar set up on an army that is already
+        // damaged starts out part full.
+        totalHP = army.Data.FightInfo.hp;
         PanelTrans.localPosition = army.BloodPanelPos;
         numTxt.text = string.Format("{0}/{1}", curHP, totalHP);
+        bloodImg.fillAmount = curHP * 1f / totalHP;
         bloodImg.color = army.Camp == HOT.Battle.LordDCamp.Red ? Color.green : Color.red;
     }
 
     public void ReceiveDamage(int damage)
     {
-        // HP is not clamped, so it can drop below zero, for example 30 HP taking 50 damage shows
-        // "-20/100".
-        curHP -= damage;
+        // HP is clamped only at the maximum, as the army's heal is, so it can drop below zero,
+        // for example 30 HP taking 50 damage shows "-20/100".
+        curHP = Mathf.Min(curHP - damage, totalHP);
         numTxt.text = string.Format("{0}/{1}", curHP, totalHP);
         bloodImg.fillAmount = curHP * 1f / totalHP;
         // A damage number is shown here, so calling ArmyCtrlBhr.ShowDamageNum as well for the same

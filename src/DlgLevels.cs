@@ -123,12 +123,12 @@ public class DlgLevels : MonoBehaviour
         yield return 1;
         var rectView = srScrollView.GetComponent<RectTransform>();
         var rectContent = Content.GetComponent<RectTransform>();
-        var rectTarget = tfTarget.GetComponent<RectTransform>();
+        var rectTarget = tfTarget?.GetComponent<RectTransform>();
         if (rectContent.rect.width > 0)
         {
             // Aims to show the target group in view: e.g. gid 8, total 10 gives (8-3)/5 = 1.0; gid
-            // 3 gives 0. With total 5 the divisor is zero and v becomes infinite or NaN.
-            float v = (gid - 3) * (1f/(total-5));
+            // 3 gives 0. With total 5 all groups are in view and v stays 0.
+            float v = total == 5 ? 0 : (gid - 3) * (1f/(total-5));
             srScrollView.horizontalScrollbar.value = v;
         }
     }

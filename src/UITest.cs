@@ -33,12 +33,15 @@ public class UITest : MonoBehaviour
 
     public void FightLevel()
     {
+        // An empty or non-numeric level id does nothing.
+        int level;
+        if (!int.TryParse(ifTest.text, out level))
+            return;
         goBattle.SetActive(true);
         goEditor.SetActive(false);
 
         BattleManager.Instance.PrepareBattle_Fight();
-        // int.Parse throws on empty or non-numeric input.
-        BattleManager.Instance.batController.EnterLevel(int.Parse(ifTest.text));
+        BattleManager.Instance.batController.EnterLevel(level);
     }
 
     public void OpenEditor()
