@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using HexCore;
 using HOT.Battle;
+using HOT.Config;
+using Hot.Battle.Calculator;
 using UnityEngine;
 using Xunit;
 
@@ -125,6 +127,20 @@ public class BattleExtrasTests
         Assert.Contains("buffPanel/BuffPrefab: 202", map);
         Assert.DoesNotContain("BuffPrefab: 201", map);
         Assert.DoesNotContain("energy full", map);
+    }
+
+    [Fact]
+    public void ASuppressArmysLineSkillHitsItsLineAndASkillWithNoBuffsListsNone()
+    {
+        Fight(("2,0", 3));
+        AngerInfo skill = ConfigMgr.Instance.GetAnger(7);
+        skill.type = (int)AngerType.AngerHorSelfAttack;
+        Assert.Equal(new[] { new CellPos(6, 0), new CellPos(8, 0) }, AngerCalc.GetAngerSkillCanAttackEnemy(At(2, 0), new CellPos(2, 0), new CellPos(8, 0)));
+
+        skill.self_buffid = "";
+        Assert.Empty(AngerCalc.GetAngerSkillBuffToMe(7));
+        Assert.Empty(AngerCalc.GetAngerSkillBuffToEnemy(3));
+        Assert.Equal(new[] { 201, 202 }, AngerCalc.GetAngerSkillBuffToMe(3));
     }
 
     [Fact]

@@ -3,7 +3,9 @@ using System.Globalization;
 using System.Linq;
 using HexCore;
 using HOT.Battle;
+using HOT.Battle.AI;
 using HOT.Battle.Calculator;
+using HOT.Config;
 using UnityEngine;
 using Xunit;
 using static BattleTests;
@@ -20,6 +22,15 @@ public class RulesTests
             Place(a.x, a.y, a.item);
         }
         return BattleManager.Instance.battle;
+    }
+
+    /// <summary>Level 1 with an infantry on 4,4 beside the guard, the fight begun.</summary>
+    static Battle InfantryBesideTheGuard()
+    {
+        Battle battle = Level1((0, 0, 1));
+        battle.PlaceArmy(new CellPos(4, 4), 2, 20);
+        GameScene.Run("click btnBeginFight");
+        return battle;
     }
 
     [Fact]
@@ -62,9 +73,7 @@ public class RulesTests
     [Fact]
     public void AnAttacksDamageLandsOnTheDefenderAndItsCounterOnTheAttacker()
     {
-        Battle battle = Level1((0, 0, 1));
-        battle.PlaceArmy(new CellPos(4, 4), 2, 20);
-        GameScene.Run("click btnBeginFight");
+        Battle battle = InfantryBesideTheGuard();
         Army infantry = ArmyAt(4, 4), guard = ArmyAt(3, 5);
         Strategy st = StrategyCalc.GetAttackStrategy(infantry.CurPos, guard.CurPos, infantry.CurMotion, 1, 1);
         attackOrder attack = st.actionOrder.OfType<attackOrder>().Single();
@@ -76,6 +85,33 @@ public class RulesTests
         Assert.Equal(40, ArmyAt(0, 0).CurHP);
         Until(() => !StrategyMgr.Instance.HasStrategyLeft());
         Assert.Equal(guard.CurHP + "/45", ViewAt(3, 5).Blood.numTxt.text);
+    }
+
+    [Fact]
+    public void AnEnemyScoutStrikesWhatItReachesAndAnAreaAttackerOfAnyIdHitsItsTarget()
+    {
+        Battle battle = InfantryBesideTheGuard();
+        Army infantry = ArmyAt(4, 4), guard = ArmyAt(3, 5);
+        ConfigMgr.Instance.GetArmy(20).army_type = 1;
+        Strategy st = AIFighter.StartBat(new List<Army> { guard }, 0, 0, 4, new CellPos(8, 4));
+        Assert.Equal(infantry.CurPos, st.actionOrder.OfType<attackOrder>().Single().enemy);
+
+        ConfigMgr.Instance.GetFight(2).damage_type = 2;
+        st = StrategyCalc.GetAttackStrategy(infantry.CurPos, guard.CurPos, infantry.CurMotion, 1, 1);
+        aoeOrder aoe = st.actionOrder.OfType<aoeOrder>().Single();
+        battle.ExecuteStrategy(st, null);
+        Assert.Equal(45 - aoe.GetDamage(guard.CurPos), guard.CurHP);
+    }
+
+    [Fact]
+    public void TheEnemyPlansItsFirstTurnInEachMixedStyle()
+    {
+        Level1((0, 0, 1));
+        GameScene.Run("click btnBeginFight");
+        foreach (int style in new[] { 3, 5, 6, 7 })
+        {
+            Assert.NotEmpty(AIFighter.StartBat(new List<Army> { ArmyAt(3, 5) }, 0, 0, style, new CellPos(8, 4)).actionOrder);
+        }
     }
 
     [Fact]

@@ -84,6 +84,10 @@ namespace HOT.Battle
             newarmy.CurMotion = CurMotion;
             newarmy.CurLevel = CurLevel;
             newarmy.AttackTimes = AttackTimes;
+            newarmy.LastAttackRound = LastAttackRound;
+            newarmy.Exposed = Exposed;
+            newarmy.Preparing = Preparing;
+            newarmy.LordToken = LordToken;
             return newarmy;
         }
 

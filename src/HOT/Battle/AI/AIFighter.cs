@@ -43,8 +43,7 @@ namespace HOT.Battle.AI
                 {
                     ret = Reconn(pair.Key, hexMap, city);
                 }
-
-                if (pair.Value == StrategyOption.Attack)
+                else if (pair.Value == StrategyOption.Attack)
                 {
                     ret = Attack(pair.Key, city, hexMap);
                 }
@@ -236,7 +235,7 @@ namespace HOT.Battle.AI
             float enemyPower = 0f;
             float myPower = 0f;
             float powerRate;
-            float damageRate = damageToEnemy / damageToUs;
+            float damageRate = damageToEnemy / Math.Max(damageToUs, 1f);
 
             for (int i = 0; i < allEnemy.Count; ++i)
                 enemyPower += GetPowerUnit(allEnemy[i]);
@@ -551,7 +550,7 @@ namespace HOT.Battle.AI
             }
             damage += CostCalc.GetDistanceInDis(city, cell);
 
-            return ((cost - 1) / army.CurMotion + 1) * 1f / dangerArmy / damage;
+            return ((cost - 1) / army.CurMotion + 1) * 1f / (dangerArmy + 1) / damage;
 
         }
         //从一个范围中得到最懂的驻扎格子
@@ -631,7 +630,7 @@ namespace HOT.Battle.AI
             {
                 float damageTemp = 0;
                 float damageToMeTemp = 0;
-                List<Army> attackable = CostCalc.AllCanAttackArmy(army.CurPos, army.CurMotion, army.FightInfo.attack_max, army.FightInfo.min_range);
+                List<Army> attackable = CostCalc.AllCanAttackArmy(army.CurPos, army.CurMotion, army.FightInfo.max_range, army.FightInfo.min_range);
                 float attackValue = float.MinValue;
                 Army attackArmy = null;
                 //可以攻击任何一支部队

@@ -107,9 +107,8 @@ namespace Hot.Battle.Calculator
             List<int> lstBuff = new List<int>();
             AngerInfo angerInfo = ConfigMgr.Instance.GetAnger(skill_id);
 
-            // self_buffid is a '&'-separated list of ints. An empty string makes Convert.ToInt32
-            // throw.
-            string[] selfBuffStrings = angerInfo.self_buffid.Split('&');
+            // self_buffid is a '&'-separated list of ints; an empty string gives no buffs.
+            string[] selfBuffStrings = angerInfo.self_buffid.Split(new char[] { '&' }, System.StringSplitOptions.RemoveEmptyEntries);
             var len = selfBuffStrings.Count();
             for (var i = 0; i < len; ++i)
             {
@@ -126,7 +125,7 @@ namespace Hot.Battle.Calculator
             AngerInfo angerInfo = ConfigMgr.Instance.GetAnger(skill_id);
 
             // target_buffid is parsed the same way; every entry has to be an integer.
-            string[] targetBuffStrings = angerInfo.target_buffid.Split('&');
+            string[] targetBuffStrings = angerInfo.target_buffid.Split(new char[] { '&' }, System.StringSplitOptions.RemoveEmptyEntries);
             var len = targetBuffStrings.Count();
             for (var i = 0; i < len; ++i)
             {
@@ -154,9 +153,8 @@ namespace Hot.Battle.Calculator
             switch (angerInfo.type)
             {
                 case (int)AngerType.AngerHorSelfAttack:
-                    // This compares ArmyId with the army type value atSuppress, so the line attack
-                    // applies only when they match.
-                    if (attacker.ArmyId == (int)eArmyType.atSuppress)
+                    // Only a suppress-type army strikes along the line from itself.
+                    if (attacker.ArmyInfo.army_type == (int)eArmyType.atSuppress)
                     {
                         lstAttack = HOT.Battle.Calculator.CostCalc.GetLineAttackCells(myPos, toPos,
                             attacker.FightInfo.max_range, attacker.FightInfo.min_range);

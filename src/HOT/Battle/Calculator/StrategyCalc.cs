@@ -268,8 +268,8 @@ namespace HOT.Battle.Calculator
                 return ArmyId19Aoe(army, attackOrder);
             }
 
-            // Any other army id returns null, and the caller adds that null to the strategy.
-            return null;
+            // Any other army id hits its target alone.
+            return new aoeOrder(army.CurPos, new List<CellPos>(), ((attackOrder)attackOrder).enemy);
         }
 
         /// <summary>
