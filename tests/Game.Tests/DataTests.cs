@@ -4,6 +4,7 @@ using System.Linq;
 using HexCore;
 using HOT.Battle;
 using HOT.Config;
+using HOT.Data;
 using Xunit;
 
 /// <summary>The shipped data, read by the game's code from the built package.</summary>
@@ -35,6 +36,29 @@ public class DataTests
             Assert.True(a.skill_id == 0 || c.GetAnger(a.skill_id) != null);
             Assert.All(a.tactics.Split('&').Select(int.Parse).Where(t => t != 0), t => Assert.NotNull(c.GetTactics(t)));
         });
+    }
+
+    [Fact]
+    public void AMutexListMatchesWholeIdsAndALoneOne()
+    {
+        GameScene.Start();
+        ConfigMgr.Instance.GetMutexInfos()[1] = new MutexInfo { mutex_object = "11&3" };
+        ConfigMgr.Instance.GetMutexInfos()[2] = new MutexInfo { mutex_object = "5" };
+        Assert.Equal(new[] { false, true, true, true, false },
+            new[] { InfoHelper.IsMutex(1, 1), InfoHelper.IsMutex(1, 11), InfoHelper.IsMutex(1, 3), InfoHelper.IsMutex(2, 5), InfoHelper.IsMutex(3, 1) });
+    }
+
+    [Fact]
+    public void ASavedWorldMapLoadsWithItsFortresses()
+    {
+        GameScene.Start();
+        WorldMap saved = new WorldMap { map = new HexMap("world", 2, 2) };
+        saved.map.Init();
+        saved.DicFortress[new CellPos(1, 1)] = eFortressType.eftNormal;
+        saved.SaveData();
+        WorldMap.Instance.InitData();
+        Assert.Equal(4, WorldMap.Instance.map.GetCellIndexs().Count);
+        Assert.Equal(eFortressType.eftNormal, WorldMap.Instance.DicFortress[new CellPos(1, 1)]);
     }
 
     [Fact]

@@ -171,6 +171,17 @@ public class EditorTests : IDisposable
     }
 
     [Fact]
+    public void AnArmyShownInTheRedCampTakesItsCellOnceAndErasesAgain()
+    {
+        NewMap();
+        Battle battle = BattleManager.Instance.battle;
+        Assert.NotNull(battle.AddArmy_edt(A, 2, LordDCamp.Red));
+        Assert.Null(battle.AddArmy_edt(A, 3, LordDCamp.Red));
+        battle.RemoveArmy_edt(A, LordDCamp.Red);
+        Assert.False(ArmyOn(A));
+    }
+
+    [Fact]
     public void SaveAndLoadAreNotOpenYet()
     {
         StringWriter log = NewMap();

@@ -43,6 +43,35 @@ public class RulesTests
     }
 
     [Fact]
+    public void ALossWithNoLoseHandlerIsStillALoss()
+    {
+        Battle battle = Level1((0, 0, 1));
+        WinnerManager.OnLose = null;
+        battle.KillArmy(ArmyAt(0, 0));
+        Assert.True(WinnerManager.CheckWinner(true));
+    }
+
+    [Fact]
+    public void RoundsWithNoHandlersWaitForRedsStepEnd()
+    {
+        RoundManager rounds = new RoundManager();
+        rounds.Start();
+        Assert.Equal((1, RoundStepType.rstRed), (BattleDefine.Round, rounds.GetCurStep()));
+        rounds.StepEnd(RoundStepType.rstRed);
+        Assert.Equal((2, RoundStepType.rstRed), (BattleDefine.Round, rounds.GetCurStep()));
+    }
+
+    [Fact]
+    public void AnEmptyTargetCellGivesNoCounterAndAnArmyWithNoLordNoTargets()
+    {
+        Level1((0, 0, 1));
+        GameScene.Run("click btnBeginFight");
+        attackOrder attack = new attackOrder(new CellPos(0, 0), new CellPos(1, 1));
+        Assert.Equal((0, 0), (attack.GetDamage(), attack.GetDamageToMe()));
+        Assert.Empty(BattleHelper.GetEnemyInCells(new List<CellPos> { new CellPos(3, 5) }, new Army(2)));
+    }
+
+    [Fact]
     public void AMoveEndsOnTheCellCostCalcAllowsAndSpendsItsCost()
     {
         Level1((0, 0, 1));

@@ -92,12 +92,12 @@ namespace HOT.Battle
         }
 
         /// <summary>
-        /// Editor helper; the occupancy check uses the given camp, but the unit is always created
-        /// under the NPC lord.
+        /// Editor helper; the unit is always created under the NPC lord, so the occupancy check
+        /// uses that lord too, and the camp only picks how the unit is shown.
         /// </summary>
         public Army AddArmy_edt(CellPos pos, int armyid, int camp)
         {
-            if (DataMngr.LordMngr.GetLord(camp).ArmyMngr.IsArmyOnPos(pos))
+            if (DataMngr.LordMngr.GetLordNPC().ArmyMngr.IsArmyOnPos(pos))
                 return null;
             var army = DataMngr.LordMngr.GetLordNPC().ArmyMngr.CreateArmy(pos, armyid);
             // Unit type 11 also marks the castle cell for this battle.
@@ -110,7 +110,7 @@ namespace HOT.Battle
 
         public void RemoveArmy_edt(CellPos pos, int camp)
         {
-            if (!DataMngr.LordMngr.GetLord(camp).ArmyMngr.IsArmyOnPos(pos))
+            if (!DataMngr.LordMngr.GetLordNPC().ArmyMngr.IsArmyOnPos(pos))
                 return;
             DataMngr.LordMngr.GetLordNPC().ArmyMngr.RemoveArmy(pos);
             // Clearing the castle uses CellPos.Zero as the "no castle" value.

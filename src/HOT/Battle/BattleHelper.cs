@@ -264,9 +264,13 @@ namespace HOT.Battle
         {
             int enemyCamp = GetEnemyCamp(GetArmyCamp(army));
             List<CellPos> result = new List<CellPos>();
-            // GetLord is not null-checked here, so an army with an unknown lord (camp 0, enemy 3)
-            // fails at this line.
-            List<CellPos> targets = DataMngr.LordMngr.GetLord(enemyCamp).ArmyMngr.GetAllArmyPos();
+            // An army with an unknown lord (camp 0, enemy 3) has no enemy lord and so no targets.
+            Lord enemy = DataMngr.LordMngr.GetLord(enemyCamp);
+            if (enemy == null)
+            {
+                return result;
+            }
+            List<CellPos> targets = enemy.ArmyMngr.GetAllArmyPos();
             for (int i = 0; i < targets.Count; i++)
             {
                 // Linear Contains per target; the cost is targets times range size.

@@ -133,7 +133,7 @@ namespace HOT.Battle
 
         /// <summary>
         /// A dm or dmtome of 0 means "calculate it"; any other value is taken as given. The counter
-        /// damage passed in still goes through AdjustDamageToMe.
+        /// damage passed in still goes through AdjustDamageToMe; an empty target cell gives none.
         /// </summary>
         public attackOrder(CellPos actionArmy, CellPos enemy, int dm = 0, int dmtome = 0) : base(actionArmy)
         {
@@ -154,7 +154,7 @@ namespace HOT.Battle
                 Damage = dm;
             // Damage must be set before the counter damage is worked out, because AdjustDamageToMe
             // compares the defender's HP against Damage.
-            if (data.HasFightBack)
+            if (data.HasFightBack && defender != null)
             {
                 if (dmtome == 0)
                     DamageToMe = CalcDamageToMe(attacker, defender);

@@ -97,7 +97,9 @@ namespace HOT.Battle
 
 
         /// <summary>
-        /// With no handler attached, red's step ends straight away so the round does not stall.
+        /// With no handler attached, red's step ends straight away so the round does not stall,
+        /// unless blue has no handler either: then it waits for StepEnd, since otherwise no step
+        /// would ever wait and each round would start inside the last one without end.
         /// </summary>
         public void RedAct()
         {
@@ -105,7 +107,7 @@ namespace HOT.Battle
             {
                 OnRedAct();
             }
-            else
+            else if (OnBlueAct != null)
             {
                 StepEnd(RoundStepType.rstRed);
             }

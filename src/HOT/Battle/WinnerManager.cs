@@ -54,6 +54,7 @@ namespace HOT.Battle
 
         private static void Lose()
         {
+            if ( OnLose == null ) return;
             OnLose();
         }
 

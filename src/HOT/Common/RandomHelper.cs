@@ -16,6 +16,7 @@ namespace HOT.Common
             byte[] value = new byte[4];   //种子数值4个字节
             System.Security.Cryptography.RNGCryptoServiceProvider rng = new System.Security.Cryptography.RNGCryptoServiceProvider();
             rng.GetBytes(value);
+            rng.Dispose();
 
             return System.BitConverter.ToInt32(value, 0);
         }

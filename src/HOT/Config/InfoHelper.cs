@@ -19,9 +19,9 @@ namespace HOT.Config
         public static bool IsMutex(int m1, int m2)
         {
             MutexInfo info = ConfigMgr.Instance.GetMutex(m1);
-            // mutex_object is a list joined by "&". This is a substring test, so 1 also matches
-            // inside "11&" or "&12", and an entry alone with no "&" never matches.
-            return info.mutex_object.Contains(m2 + "&") || info.mutex_object.Contains("&" + m2);
+            // mutex_object is a list joined by "&"; with "&" added at both ends each entry,
+            // a lone one too, matches only as a whole id. A terrain with no row has no mutex.
+            return info != null && ("&" + info.mutex_object + "&").Contains("&" + m2 + "&");
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using HexCore;
 using Newtonsoft.Json;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace HOT.Data
@@ -33,12 +34,12 @@ namespace HOT.Data
             {
                 return;
             }
-            // map is read on the next line, so this call is relied on to assign it.
-            HexMapManager.Instance.CreateMapFromJson(data, false);
+            map = HexMapManager.Instance.CreateMapFromJson(data, false);
 
             DicFortress = null;
-            // If ExtraData holds JSON null, DicFortress ends up null.
-            DicFortress = JsonConvert.DeserializeObject<Dictionary<CellPos, eFortressType>>(map.ExtraData);
+            // If ExtraData holds JSON null, DicFortress ends up null. Each key is a cell's JSON string.
+            DicFortress = JsonConvert.DeserializeObject<Dictionary<string, eFortressType>>(map.ExtraData)
+                ?.ToDictionary(p => JsonConvert.DeserializeObject<CellPos>(p.Key), p => p.Value);
         }
         /// <summary>
         /// 保存地图数据
@@ -46,8 +47,9 @@ namespace HOT.Data
         public void SaveData()
         {
             // Fortresses are stored inside the map's ExtraData so one preference key holds the
-            // whole world map.
-            map.ExtraData = JsonConvert.SerializeObject(DicFortress);
+            // whole world map. CellPos has no string form of its own, so each key is stored as
+            // its JSON string.
+            map.ExtraData = JsonConvert.SerializeObject(DicFortress?.ToDictionary(p => JsonConvert.SerializeObject(p.Key), p => p.Value));
             var data = HexMapManager.Instance.SaveMapToJson(map);
             PlayerPrefs.SetString("worldmap", data);
             PlayerPrefs.Save();
