@@ -3,6 +3,7 @@ using HexCore;
 using HOT.Battle;
 using HOT.Config;
 using Hot.Battle.Calculator;
+using HOT.Battle.Calculator;
 using UnityEngine;
 using Xunit;
 
@@ -164,7 +165,10 @@ public class BattleExtrasTests
         Fight(("2,0", 3));
         AngerInfo skill = ConfigMgr.Instance.GetAnger(7);
         skill.type = (int)AngerType.AngerHorSelfAttack;
-        Assert.Equal(new[] { new CellPos(6, 0), new CellPos(8, 0) }, AngerCalc.GetAngerSkillCanAttackEnemy(At(2, 0), new CellPos(2, 0), new CellPos(8, 0)));
+        Assert.Equal(new[] { new CellPos(6, 0) }, AngerCalc.GetAngerSkillCanAttackEnemy(At(2, 0), new CellPos(2, 0), new CellPos(8, 0)));
+        BattleManager.Instance.battle.AddArmy_edt(new CellPos(4, 2), 20, 2);
+        AngerSkillOrder order = StrategyCalc.GetAngerSkill(At(2, 0), new CellPos(4, 2), CellPos.Minus);
+        Assert.Equal(new[] { new CellPos(4, 2) }, order.Range);
 
         skill.self_buffid = "";
         Assert.Empty(AngerCalc.GetAngerSkillBuffToMe(7));

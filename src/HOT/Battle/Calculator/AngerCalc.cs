@@ -158,6 +158,8 @@ namespace Hot.Battle.Calculator
                     {
                         lstAttack = HOT.Battle.Calculator.CostCalc.GetLineAttackCells(myPos, toPos,
                             attacker.FightInfo.max_range, attacker.FightInfo.min_range);
+                        // The line ends on the target, which the caller adds itself.
+                        lstAttack.Remove(toPos);
                     }
                     break;
                 case (int)AngerType.AngerPenetrativeAttack:
