@@ -44,8 +44,8 @@ namespace HexCore
             Vector3 rightThicknessOffset = HexMetrics.EdgeThicknessOffset(nearRight, farRight);
 
             // Walls rise 0.3 units above the midline height.
-            float leftTopY = left.y + 0.3f;
-            float rightTopY = right.y + 0.3f;
+            float leftTopY = left.y + HexMetrics.EdgeHeight;
+            float rightTopY = right.y + HexMetrics.EdgeHeight;
 
             Vector3 v3, v4, v1, v2;
 
