@@ -60,7 +60,7 @@ public class ArmyDiedPanel : MonoBehaviour
     /// </summary>
     private GameObject CreateItem()
     {
-        GameObject go = UnityEngine.Object.Instantiate(ArmyDiedPrefab) as GameObject;
+        GameObject go = UnityEngine.Object.Instantiate(ArmyDiedPrefab);
         go.SetActive(true);
         go.transform.parent = this.transform;
         go.transform.localPosition = Vector3.zero;

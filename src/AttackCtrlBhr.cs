@@ -635,7 +635,7 @@ public class AttackCtrlBhr : MonoBehaviour
     /// </summary>
     private GameObject CreateItem(GameObject itemPrefab, Transform parent)
     {
-        GameObject go = UnityEngine.Object.Instantiate(itemPrefab) as GameObject;
+        GameObject go = UnityEngine.Object.Instantiate(itemPrefab);
         go.SetActive(true);
         go.transform.SetParent(parent);
         go.transform.localPosition = Vector3.zero;

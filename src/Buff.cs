@@ -335,7 +335,7 @@ public class BuffManager
         
         if (buffDic.ContainsKey(target))
         {
-            List<Buff> buffList = buffDic[target] as List<Buff>;
+            List<Buff> buffList = buffDic[target];
            
             if (buffList != null)
             {
@@ -377,7 +377,7 @@ public class BuffManager
         List<object> targetList = buffDic.Keys.ToList();
         for (int i = 0; i < targetList.Count; i++)
         {
-            List<Buff> buffList = buffDic[targetList[i]] as List<Buff>;
+            List<Buff> buffList = buffDic[targetList[i]];
             if (buffList != null && buffList.Count > 0)
             {
                 for (int j = buffList.Count - 1; j >= 0; j--)

@@ -71,7 +71,7 @@ public class BuffPanelBhr : MonoBehaviour {
 
     private GameObject CreateItem()
     {
-        GameObject item = Instantiate(BuffPrefab) as GameObject;
+        GameObject item = Instantiate(BuffPrefab);
         item.SetActive(true);
         item.transform.SetParent(this.transform);
 

@@ -378,7 +378,7 @@ public class DlgBattleCtrl : MonoBehaviour
 
     private void AddArmyIcon()
     {
-        GameObject obj = GameObject.Instantiate(tfItem.gameObject) as GameObject;
+        GameObject obj = GameObject.Instantiate(tfItem.gameObject);
         obj.SetActive(true);
         obj.transform.SetParent(tfArmyList);
         obj.transform.localPosition = Vector3.zero;

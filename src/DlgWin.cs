@@ -98,7 +98,7 @@ public class DlgWin : MonoBehaviour
 
     private void AddDeathArmy(int armyid)
     {
-        GameObject obj = GameObject.Instantiate(imgItem.gameObject) as GameObject;
+        GameObject obj = GameObject.Instantiate(imgItem.gameObject);
         obj.SetActive(true);
         obj.transform.SetParent(tfArmyList);
         

@@ -8,7 +8,7 @@ public static class GameObjectUtil
     /// </summary>
     public static GameObject CreateItem(GameObject prefab, Transform parent)
     {
-        GameObject go = Object.Instantiate(prefab) as GameObject;
+        GameObject go = Object.Instantiate(prefab);
         go.SetActive(true);
         go.transform.SetParent(parent);
         go.transform.localPosition = Vector3.zero;

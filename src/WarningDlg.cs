@@ -27,7 +27,7 @@ public class WarningDlg : MonoBehaviour
         // it.
         if (null == item)
         {
-            item = GameObject.Instantiate(prefab) as GameObject;
+            item = GameObject.Instantiate(prefab);
             txt = item.GetComponent<Text>();
             ani = item.GetComponent<Animator>();
             rt = item.GetComponent<RectTransform>();
