@@ -102,7 +102,7 @@ public class DlgArmyDetail : MonoBehaviour
         txtAttackRange.text = string.Format("{0}~{1}", army.FightInfo.min_range, army.FightInfo.max_range);
         txtVision.text = army.FightInfo.vision.ToString();
         // Rage is shown against a fixed maximum of 100, not a value from the unit's config.
-        txtAnger.text = string.Format("{0}/{1}", army.CurEnergy, 100);
+        txtAnger.text = string.Format("{0}/{1}", army.CurEnergy, BattleDefine.Max_Energy);
         var angerInfo = InfoHelper.GetAngerInfoByArmyID(CurArmy.ArmyId);
         if (angerInfo == null)
         {

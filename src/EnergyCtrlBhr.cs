@@ -1,4 +1,5 @@
 using UnityEngine;
+using HOT.Battle;
 
 public class EnergyCtrlBhr : MonoBehaviour
 {
@@ -30,7 +31,7 @@ public class EnergyCtrlBhr : MonoBehaviour
         curEnergy += energy;
         // Energy is capped at 100 but has no lower bound, so a negative value lowers it without a
         // clamp.
-        curEnergy = Mathf.Min(curEnergy, 100);
+        curEnergy = Mathf.Min(curEnergy, BattleDefine.Max_Energy);
         RefreshEnergy();
     }
 
@@ -48,8 +49,8 @@ public class EnergyCtrlBhr : MonoBehaviour
     /// </summary>
     public void RefreshEnergy()
     {
-        energyImg.fillAmount = curEnergy * 1f / 100f;
+        energyImg.fillAmount = curEnergy * 1f / BattleDefine.Max_Energy;
         //能量是否满了
-        effEnergyFull.SetActive(army.Visible && curEnergy == 100);
+        effEnergyFull.SetActive(army.Visible && curEnergy == BattleDefine.Max_Energy);
     }
 }
