@@ -7,6 +7,7 @@ using System.Linq;
 using HexCore;
 using HOT.Battle;
 using HOT.Battle.Calculator;
+using HOT.Data;
 
 /// <summary>
 /// Drives one attack on the attacker's own unit as a chain of coroutines, all timed from the moment
@@ -386,7 +387,7 @@ public class AttackCtrlBhr : MonoBehaviour
             bulletFlyTime -= preFlyTime;
             float waitTime = preShineTime + selfAttckTime - preFlyTime;
             StartCoroutine(this._PlaySelfLaunchBullet(waitTime, enemyPos));
-            if (self.Id != 6 && null != shineCells)
+            if (self.Id != CArmyID.aidBallista && null != shineCells)
             {
                 for (int i = 0; i < shineCells.Count; i++)
                 {
@@ -418,7 +419,7 @@ public class AttackCtrlBhr : MonoBehaviour
             Vector3 srcPos = HexMetrics.GetWorldPosByCoord(self.Pos);
             Vector3 dstPos = HexMetrics.GetWorldPosByCoord(targetPos);
 
-            if(self.Data.ArmyInfo.army_type != 7)
+            if(self.Data.ArmyInfo.army_type != (int)eArmyType.atTower)
             {
                 // Flattens the path to the bullet's spawn height except for army type 7, which
                 // keeps the cells' own heights.
@@ -467,7 +468,7 @@ public class AttackCtrlBhr : MonoBehaviour
                 targetLst[i].AnimPlayer.DoHit();
             }
             //强袭时，如果目标的逻辑位置已经改变，才产生目标的击退效果
-            if (self.Data.ArmyInfo.army_type == 6 && angerAttack && null != targetLst[i].Data &&
+            if (self.Data.ArmyInfo.army_type == (int)eArmyType.atSuppress && angerAttack && null != targetLst[i].Data &&
                 (targetLst[i].Pos != targetLst[i].Data.CurPos))
             {
                 targetLst[i].MoveCtrl.BeatBack();
@@ -598,7 +599,7 @@ public class AttackCtrlBhr : MonoBehaviour
             if(targetLst[i].Blood.IsDie())
             {
                 // Unit id 11 is waited on through castleDieTime.
-                if(targetLst[i].Id == 11)
+                if(targetLst[i].Id == CArmyID.aidCastle)
                 {
                     castleDieTime = targetLst[i].AnimPlayer.DieTime;
                 }

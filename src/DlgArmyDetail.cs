@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using HOT.Battle;
 using HOT.Config;
+using HOT.Data;
 
 public class DlgArmyDetail : MonoBehaviour
 {
@@ -76,7 +77,7 @@ public class DlgArmyDetail : MonoBehaviour
 
         // Army type 7 is treated as a tower and gets its own single page instead of the two unit
         // pages.
-        bool isTower = (army.ArmyInfo.army_type == 7);
+        bool isTower = (army.ArmyInfo.army_type == (int)eArmyType.atTower);
         tfPage1.gameObject.SetActive(!isTower);
         // Each new army opens on the first page, whichever page was showing before.
         tfPage2.gameObject.SetActive(false);

@@ -1,5 +1,6 @@
 using HOT.Battle;
 using HOT.Config;
+using HOT.Data;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -88,7 +89,7 @@ public class DlgArmyInfo : MonoBehaviour {
         FightInfo storageCfgInfo = InfoHelper.GetFightInfo(Armyid);
         // army_type 7 switches to the tower layout: attack CD instead of motion, and the
         // tower-type button instead of the army info group.
-        bool isForTower = armyInfo.army_type == 7;
+        bool isForTower = armyInfo.army_type == (int)eArmyType.atTower;
         // 战斗属性（数值）
         txtName.text = armyInfo.army_name;
         txtHP.text = storageCfgInfo.hp.ToString();
