@@ -128,9 +128,9 @@ public class DlgArmyInfo : MonoBehaviour {
             // Tactic ids 1, 2 and 3 drive the besiege, compose and garrison buttons. They must
             // match the ids those buttons pass to CreateTacticsHint.
             var cfgTactics = InfoHelper.CfgToIntList(armyInfo.tactics);
-            btnBesiege.gameObject.SetActive(cfgTactics.Contains(1));
-            btnCompose.gameObject.SetActive(cfgTactics.Contains(2));
-            btnGarrison.gameObject.SetActive(cfgTactics.Contains(3));
+            btnBesiege.gameObject.SetActive(cfgTactics.Contains(CTacticsID.Besiege));
+            btnCompose.gameObject.SetActive(cfgTactics.Contains(CTacticsID.Compose));
+            btnGarrison.gameObject.SetActive(cfgTactics.Contains(CTacticsID.Garrison));
         }
     }
 
@@ -196,17 +196,17 @@ public class DlgArmyInfo : MonoBehaviour {
 
     private void OnBesiegeClick()
     {
-        ShowTip(btnBesiege.transform, CreateTacticsHint(1));
+        ShowTip(btnBesiege.transform, CreateTacticsHint(CTacticsID.Besiege));
     }
 
     private void OnComposeClick()
     {
-        ShowTip(btnCompose.transform, CreateTacticsHint(2));
+        ShowTip(btnCompose.transform, CreateTacticsHint(CTacticsID.Compose));
     }
 
     private void OnGarrisonClick()
     {
-        ShowTip(btnGarrison.transform, CreateTacticsHint(3));
+        ShowTip(btnGarrison.transform, CreateTacticsHint(CTacticsID.Garrison));
     }
 
     private string CreateArmyTypeHint(int armyid)
