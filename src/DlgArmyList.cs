@@ -32,8 +32,8 @@ public class DlgArmyList : MonoBehaviour
 
     void InitItems()
     {
-        var b = ConfigMgr.Instance.GetArmyInfos();
-        foreach(var p in b)
+        var armyInfos = ConfigMgr.Instance.GetArmyInfos();
+        foreach(var p in armyInfos)
         {
             // Only config entries with an id below 9 get a list item.
             if(p.Value.army_id < 9)
