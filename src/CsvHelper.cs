@@ -96,8 +96,7 @@ public static class CsvHelper
     {
         // "Unit" becomes "Configs/Unit.csv", which ResourceMgr looks up in the local patch first,
         // then in the package.
-        string confPath = string.Format("{0}/{1}{2}", CFG_DIR, fileName, CFG_SUFFIX);
-        return confPath;
+        return string.Format("{0}/{1}{2}", CFG_DIR, fileName, CFG_SUFFIX);
     }
     /// <summary>
     /// 读取文件

@@ -64,7 +64,6 @@ public class Launcher : MonoBehaviour
             }
         }
 
-        CellPos index = new CellPos(col, row);
-        return index;
+        return new CellPos(col, row);
     }
 }
