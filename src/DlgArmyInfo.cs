@@ -1,5 +1,6 @@
 using HOT.Battle;
 using HOT.Config;
+using HOT.Data;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -88,7 +89,7 @@ public class DlgArmyInfo : MonoBehaviour {
         FightInfo storageCfgInfo = InfoHelper.GetFightInfo(Armyid);
         // army_type 7 switches to the tower layout: attack CD instead of motion, and the
         // tower-type button instead of the army info group.
-        bool isForTower = armyInfo.army_type == 7;
+        bool isForTower = armyInfo.army_type == (int)eArmyType.atTower;
         // 战斗属性（数值）
         txtName.text = armyInfo.army_name;
         txtHP.text = storageCfgInfo.hp.ToString();
@@ -127,9 +128,9 @@ public class DlgArmyInfo : MonoBehaviour {
             // Tactic ids 1, 2 and 3 drive the besiege, compose and garrison buttons. They must
             // match the ids those buttons pass to CreateTacticsHint.
             var cfgTactics = InfoHelper.CfgToIntList(armyInfo.tactics);
-            btnBesiege.gameObject.SetActive(cfgTactics.Contains(1));
-            btnCompose.gameObject.SetActive(cfgTactics.Contains(2));
-            btnGarrison.gameObject.SetActive(cfgTactics.Contains(3));
+            btnBesiege.gameObject.SetActive(cfgTactics.Contains(CTacticsID.Besiege));
+            btnCompose.gameObject.SetActive(cfgTactics.Contains(CTacticsID.Compose));
+            btnGarrison.gameObject.SetActive(cfgTactics.Contains(CTacticsID.Garrison));
         }
     }
 
@@ -195,17 +196,17 @@ public class DlgArmyInfo : MonoBehaviour {
 
     private void OnBesiegeClick()
     {
-        ShowTip(btnBesiege.transform, CreateTacticsHint(1));
+        ShowTip(btnBesiege.transform, CreateTacticsHint(CTacticsID.Besiege));
     }
 
     private void OnComposeClick()
     {
-        ShowTip(btnCompose.transform, CreateTacticsHint(2));
+        ShowTip(btnCompose.transform, CreateTacticsHint(CTacticsID.Compose));
     }
 
     private void OnGarrisonClick()
     {
-        ShowTip(btnGarrison.transform, CreateTacticsHint(3));
+        ShowTip(btnGarrison.transform, CreateTacticsHint(CTacticsID.Garrison));
     }
 
     private string CreateArmyTypeHint(int armyid)
