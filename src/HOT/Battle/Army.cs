@@ -177,13 +177,13 @@ namespace HOT.Battle
             if (ArmyInfo.skill_id > 0)
             {
                 LogHelper.Log(string.Format("armyid={0}，加怒气{1}+{2}", ArmyId, CurEnergy, val));
-                CurEnergy = Math.Min(CurEnergy + val, 100);
+                CurEnergy = Math.Min(CurEnergy + val, BattleDefine.Max_Energy);
             }
         }
 
         public bool IsBurning()
         {
-            return CurEnergy >= 100;
+            return CurEnergy >= BattleDefine.Max_Energy;
         }
 
         public void heal(int val)
