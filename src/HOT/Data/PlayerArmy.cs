@@ -26,7 +26,7 @@ public class PlayerArmy {
 	public void Upgrade()
 	{
 		// Army level runs from 1 up to a cap of 3.
-		if (CurLevel < 3)
+		if (CurLevel < DataDefine.Max_ArmyLevel)
 			CurLevel++;
 	}
 
