@@ -44,8 +44,8 @@ namespace HOT.Battle.Calculator
             // Example: standard 4, used 4, standard turns 10, rounds 10, deaths 1 gives 20 + 20 +
             // 60 + 45 = 145. Score rises with fewer armies and rounds, and the final cast
             // truncates.
-            float score = BaseScore + ((float)level.standard_army / UsedArmyCnt) * 20 +
-                ((float)level.standard_turn / Rounds) * 60 + (1 - ((float)DeadArmyCnt / level.standard_army)) * 60;
+            float score = BaseScore + ((float)level.standard_army / UsedArmyCnt) * ArmyRatio +
+                ((float)level.standard_turn / Rounds) * RoundRatio + (1 - ((float)DeadArmyCnt / level.standard_army)) * DeadthRatio;
 
             LogHelper.Log($"总得分{score}");
             return (int)score;
