@@ -65,22 +65,22 @@ namespace HOT.Battle.AI
         {
 
             if (army.ArmyInfo.army_type == 1)
-                return 1.0f;
+                return AIDefine.ReconnaissanceUnitPower;
 
             if (army.ArmyInfo.army_type == 2)
-                return 1.0f;
+                return AIDefine.MeleeUnitPower;
 
             if (army.ArmyInfo.army_type == 3)
-                return 0.8f;
+                return AIDefine.ProjectionUnitPower;
 
             if (army.ArmyInfo.army_type == 4)
-                return 1.0f;
+                return AIDefine.LongHandleUnitPower;
 
             if (army.ArmyInfo.army_type == 5)
-                return 1.1f;
+                return AIDefine.RiderUnitPower;
 
             if (army.ArmyInfo.army_type == 6)
-                return 0.9f;
+                return AIDefine.PressingUnitPower;
 
             return 0.0f;
         }
@@ -88,22 +88,22 @@ namespace HOT.Battle.AI
         public static float GetActionValue(Army army)
         {
             if (army.ArmyInfo.army_type == 1)
-                return 100;
+                return AIDefine.ReconnaissanceUnitAction;
 
             if (army.ArmyInfo.army_type == 2)
-                return 67;
+                return AIDefine.MeleeUnitAction;
 
             if (army.ArmyInfo.army_type == 3)
-                return 80;
+                return AIDefine.ProjectionUnitAction;
 
             if (army.ArmyInfo.army_type == 4)
-                return 70;
+                return AIDefine.LongHandleUnitAction;
 
             if (army.ArmyInfo.army_type == 5)
-                return 85;
+                return AIDefine.RiderUnitAction;
 
             if (army.ArmyInfo.army_type == 6)
-                return 73;
+                return AIDefine.PressingUnitAction;
 
             return 0;
         }
@@ -116,24 +116,24 @@ namespace HOT.Battle.AI
         public static float GetLevelValue(Army army)
         {
             if (army.ArmyInfo.army_type == 1)
-                return 1.0f;
+                return AIDefine.ReconnaissanceUnitType;
 
             if (army.ArmyInfo.army_type == 2)
-                return 1.0f;
+                return AIDefine.MeleeUnitType;
 
             if (army.ArmyInfo.army_type == 3)
-                return 1.2f;
+                return AIDefine.ProjectionUnitType;
 
             if (army.ArmyInfo.army_type == 4)
-                return 1.0f;
+                return AIDefine.LongHandleUnitType;
 
             if (army.ArmyInfo.army_type == 5)
-                return 1.1f;
+                return AIDefine.RiderUnitType;
 
             if (army.ArmyInfo.army_type == 6)
-                return 1.2f;
+                return AIDefine.PressingUnitType;
             if (army.ArmyInfo.army_type == 7)
-                return 0.3f;
+                return AIDefine.TowerType;
 
             //影侍,先不考虑影侍
             if (army.ArmyInfo.army_type == 8)
@@ -146,10 +146,10 @@ namespace HOT.Battle.AI
         {
             int ret = DamageCalc.GetRestrainRelaiton(army, enemy);
             if (ret == 1)
-                return 1.2f;
+                return AIDefine.Restraint;
             else if (ret == 0)
-                return 1.0f;
-            return 0.8f;
+                return AIDefine.NoRestraint;
+            return AIDefine.BeRestraint;
         }
 
         //获取部队的战力单位: 血量 * 行动力 * 火力分值
@@ -526,7 +526,7 @@ namespace HOT.Battle.AI
         //正常驻扎获得的分值
         public static float GetIncomeValue()
         {
-            return 10;
+            return AIDefine.Income;
         }
         //驻扎分值
         public static float GetStationValue(Army army, CellPos cell, List<Army> allEnemy, HexMap map, List<Army> allMyArmy, CellPos city)
