@@ -56,9 +56,9 @@ namespace HOT.Battle.Calculator
             TurnEnemyDic(enemyMap, ens);
             if(IsAtEnemyRound(now, next, enemyMap))
             {
-                // The cost is 1000 * 10 = 10000, so a single such step exceeds any normal
+                // The cost is MoveCostAroundEnemy, 10000, so a single such step exceeds any normal
                 // movePower.
-                return 1000 * 10;
+                return CalcDefine.MoveCostAroundEnemy;
             } else
             {
                 return GetNeedMove(next, null, army);

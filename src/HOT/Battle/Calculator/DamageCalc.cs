@@ -40,7 +40,7 @@ namespace HOT.Battle.Calculator
 
             if (restrainRelation == 1)
             {
-                return 1.5f;
+                return CalcDefine.Restraint2;
             }
 
             return 1;
@@ -238,9 +238,9 @@ namespace HOT.Battle.Calculator
         {
             if (me.ArmyInfo.army_type == 5)
             {
-                return 1.5f;
+                return CalcDefine.TypeAddRide;
             }
-            return 1f;
+            return CalcDefine.TypeAddOther;
         }
 
         /// <summary>
@@ -253,13 +253,13 @@ namespace HOT.Battle.Calculator
             {
                 if (CostCalc.ArmyIsAlone(enemy))
                 {
-                    return 3;
+                    return CalcDefine.ScoutAgainstAloneEnemy;
                 }
             }
 
             if (me.ArmyInfo.army_id == 15 && enemy.ArmyInfo.army_type == 5)
             {
-                return 2;
+                return CalcDefine.ArrowTowerAgainstRide;
             }
 
             return 1;

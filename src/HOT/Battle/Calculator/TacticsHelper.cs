@@ -41,11 +41,11 @@ namespace HOT.Battle.Calculator
             {
                 if (lst[i].ArmyId == 2)//炮手
                 {
-                    ratio += 0.3f;
+                    ratio += CalcDefine.SniperAddInfantry;
                 }
                 else
                 {
-                    ratio += 0.2f;
+                    ratio += CalcDefine.SniperAddOthers;
                 }
             }
 
