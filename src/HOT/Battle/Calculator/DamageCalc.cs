@@ -198,13 +198,13 @@ namespace HOT.Battle.Calculator
         {
             float AttackDamage = GetAttackDamage(me, enemy);
             // Math.Round defaults to banker's rounding, so 2.5 becomes 2 and 3.5 becomes 4.
-            return (int)System.Math.Round((double)AttackDamage);
+            return (int)System.Math.Round(AttackDamage);
         }
 
         public static int GetAttackDamageToMeInt(Army enemy)
         {
             float DamageToMe = GetAttackDamageToMe(enemy);
-            return (int)System.Math.Round((double)DamageToMe);
+            return (int)System.Math.Round(DamageToMe);
         }
 
         /// <summary>
