@@ -107,8 +107,7 @@ namespace HOT.Battle.Calculator
                 pathRecorder.Pop();
                 UpdateInDis(now.curPos, pathRecorder, map, now.sum);
             }
-            Dictionary<CellPos, int> dic = pathRecorder.dic;
-            return dic;
+            return pathRecorder.dic;
         }
 
         /// <summary>
