@@ -32,8 +32,7 @@ namespace HOT.Common
             // from sharing a clock-based seed. Next excludes max, returns min when min equals max,
             // and throws when min exceeds max.
             Random seed = new Random(CreateSeed());
-            var rdMath = seed.Next(min, max);
-            return rdMath;
+            return seed.Next(min, max);
         }
     }
 }
