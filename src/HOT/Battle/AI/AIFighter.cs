@@ -17,7 +17,7 @@ namespace HOT.Battle.AI
             
             if (actionArmy == null || actionArmy.Count == 0)
                 return null;
-            int IncludeTower = 1;
+            int AllTowers = 1;
             Strategy ret = null;
 
             //判断是否全部是塔, 塔的决策方式不同
@@ -25,12 +25,12 @@ namespace HOT.Battle.AI
             {
                 if (actionArmy[i].ArmyInfo.army_type != 7)
                 {
-                    IncludeTower = 0;
+                    AllTowers = 0;
                     break;
                 }
             }
 
-            if (IncludeTower == 1)
+            if (AllTowers == 1)
             {
                 ret = Tower(actionArmy[0], hexMap);
             }
@@ -533,7 +533,7 @@ namespace HOT.Battle.AI
         {
             //距离消耗
             int cost = CostCalc.CanAttackMinCost(army.CurPos, 0, 0, cell);
-            float damage = 0;
+            float distance = 0;
             int dangerArmy = 0;
             for (int i = 0; i < allEnemy.Count; ++i)
             {
@@ -546,11 +546,11 @@ namespace HOT.Battle.AI
 
             for (int i = 0; i < allMyArmy.Count; ++i)
             {
-                damage += CostCalc.GetDistanceInDis(allMyArmy[i].CurPos, cell);
+                distance += CostCalc.GetDistanceInDis(allMyArmy[i].CurPos, cell);
             }
-            damage += CostCalc.GetDistanceInDis(city, cell);
+            distance += CostCalc.GetDistanceInDis(city, cell);
 
-            return ((cost - 1) / army.CurMotion + 1) * 1f / (dangerArmy + 1) / damage;
+            return ((cost - 1) / army.CurMotion + 1) * 1f / (dangerArmy + 1) / distance;
 
         }
         //从一个范围中得到最懂的驻扎格子
