@@ -909,7 +909,7 @@ namespace HOT.Battle.Calculator
             HexCore.HexMap map = BattleHelper.DataMngr.MapMngr.GetMap("default");
             List<Army> ls = new List<Army>();
             List<HexCore.CellPos> allNeighbor = GetNeighbor(EnemyCell);
-            List<Army> allEnemy = BattleHelper.GetMyArmys(myPos);
+            List<Army> allMyArmy = BattleHelper.GetMyArmys(myPos);
             Army army = null;
             for (int i = 0; i < allNeighbor.Count; i++)
             {
@@ -922,7 +922,7 @@ namespace HOT.Battle.Calculator
                 {
                     continue;
                 }
-                if (allEnemy.Contains(army))
+                if (allMyArmy.Contains(army))
                 {
                     ls.Add(army);
                 }
