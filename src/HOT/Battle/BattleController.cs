@@ -510,9 +510,9 @@ namespace HOT.Battle
                 }
                 else
                 {
-                    int type = BattleHelper.GetArmyCamp(CurArmy);
+                    int camp = BattleHelper.GetArmyCamp(CurArmy);
 
-                    if (type == LordDCamp.Red)
+                    if (camp == LordDCamp.Red)
                     {
                         BattleManager.Instance.battle.SetArmySelected(army, true);
 
@@ -523,7 +523,7 @@ namespace HOT.Battle
                             BattleManager.Instance.battle.PrepareArmy(army, OnMachinePrepared, OnMachineAttack);
                         }
                     }
-                    else if (type == LordDCamp.Blue)
+                    else if (camp == LordDCamp.Blue)
                     {
                         BattleManager.Instance.battle.SetArmySelected_Enemy(army);
                     }
