@@ -1,5 +1,6 @@
 using HexCore;
 using HOT.Config;
+using HOT.Data;
 using System;
 
 namespace HOT.Battle
@@ -99,7 +100,7 @@ namespace HOT.Battle
 
         public bool CanMove()
         {
-            return CurMotion > 0 && ArmyInfo.army_type != 7;
+            return CurMotion > 0 && ArmyInfo.army_type != (int)eArmyType.atTower;
         }
 
         public void Reset()
@@ -205,7 +206,7 @@ namespace HOT.Battle
         private void DoAttack()
         {
             LastAttackRound = BattleDefine.Round;
-            if (ArmyId == 5)
+            if (ArmyId == CArmyID.aidCavalry)
             {
                 // 刀攻击只消耗1点行动力
                 CurMotion = Math.Max(CurMotion - 1, 0);// 这边用来计算连击伤害
@@ -215,7 +216,7 @@ namespace HOT.Battle
                 CurMotion = 0;
             }
             AttackTimes++;
-            Exposed = (ArmyInfo.army_type == 7);
+            Exposed = (ArmyInfo.army_type == (int)eArmyType.atTower);
         }
     }
 }

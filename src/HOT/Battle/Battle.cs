@@ -197,7 +197,7 @@ namespace HOT.Battle
 
                 // Army type 7 attacks from its own cell, so its min to max attack ring is drawn in
                 // red instead of the yellow move range.
-                bool on_my_cell = army.ArmyInfo.army_type == 7;
+                bool on_my_cell = army.ArmyInfo.army_type == (int)eArmyType.atTower;
 
                 if (on_my_cell)
                 {
@@ -225,7 +225,7 @@ namespace HOT.Battle
                     }
 
                     // Only unit type 1 shows the lonely-target hint; null clears it.
-                    List<CellPos> lonelys = army.ArmyId == 1 ? BattleHelper.GetLonelyArmyPos(army.CurPos, attklst) : null;
+                    List<CellPos> lonelys = army.ArmyId == CArmyID.aidScout ? BattleHelper.GetLonelyArmyPos(army.CurPos, attklst) : null;
                     BattleHelper.DisplayMngr.Armys.ShowLonelyArmyTxt(lonelys);
                     BattleHelper.DisplayMngr.Grid.ShowDoubleSwordEffect(attklst);
                 }
@@ -460,7 +460,7 @@ namespace HOT.Battle
 
             // Unit type 6 pushes the first enemy on its line back one cell when that cell is free;
             // CellPos.Minus means no room.
-            if (attacker.ArmyId == 6)
+            if (attacker.ArmyId == CArmyID.aidBallista)
             {
                 CellPos firstenemypos = BattleHelper.GetFirstCellInLineAttack(attacker.CurPos, angerOrder.Range);
                 var enemy = BattleHelper.GetArmyOnPos(firstenemypos);

@@ -402,7 +402,7 @@ namespace HOT.Battle
                         if (CostCalc.IsCanAttack(CurArmyOld.CurPos, pos, CurArmyOld.CurMotion, CurArmyOld.FightInfo.max_range, CurArmyOld.FightInfo.min_range))
                         {
                             //如果是机械，停兵行动
-                            if (CurArmyOld.ArmyInfo.army_type == 6)
+                            if (CurArmyOld.ArmyInfo.army_type == (int)eArmyType.atSuppress)
                             {
                                 SetArmySelected(ClickedArmy);
                             }
@@ -518,7 +518,7 @@ namespace HOT.Battle
 
                         // Selecting a type 6 army that can still attack starts targeting; input
                         // stays blocked until OnMachineAttack runs.
-                        if (army.CanAttack() && army.ArmyInfo.army_type == 6)
+                        if (army.CanAttack() && army.ArmyInfo.army_type == (int)eArmyType.atSuppress)
                         {
                             BattleManager.Instance.battle.PrepareArmy(army, OnMachinePrepared, OnMachineAttack);
                         }
@@ -608,7 +608,7 @@ namespace HOT.Battle
             {
                 // For army_id 7, cells from GetRoundTwoCells around the primary target are
                 // appended to the caller's list.
-                if (army.ArmyInfo.army_id == 7)
+                if (army.ArmyInfo.army_id == CArmyID.aidCatapult)
                 {
                     List<CellPos> addTargets = StrategyCalc.GetRoundTwoCells(firstTarget);
                     for (int i = 0; i < addTargets.Count; i++)
@@ -920,7 +920,7 @@ namespace HOT.Battle
                         else
                         {
                              //如果是机械，停兵行动
-                            if (CurArmy.ArmyInfo.army_type == 6)
+                            if (CurArmy.ArmyInfo.army_type == (int)eArmyType.atSuppress)
                             {
                                 SetArmySelected(army);
                                 return;

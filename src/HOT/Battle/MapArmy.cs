@@ -79,7 +79,7 @@ namespace HOT.Battle
             ctrl.ArmyTypeIcon = icon;
 
             //机械：发射器和它的开关。弩兵沿直线射，投石机落在一个格子上
-            if (army.ArmyInfo.army_type == 6)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atSuppress)
             {
                 // The launcher stays inactive until its switch is clicked.
                 if (army.ArmyId == CArmyID.aidBallista)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using HexCore;
 using HOT.Battle.Calculator;
 using HOT.Common;
+using HOT.Data;
 
 namespace HOT.Battle.AI
 {
@@ -23,7 +24,7 @@ namespace HOT.Battle.AI
             //判断是否全部是塔, 塔的决策方式不同
             for (int i = 0; i < actionArmy.Count; ++i)
             {
-                if (actionArmy[i].ArmyInfo.army_type != 7)
+                if (actionArmy[i].ArmyInfo.army_type != (int)eArmyType.atTower)
                 {
                     AllTowers = 0;
                     break;
@@ -39,7 +40,7 @@ namespace HOT.Battle.AI
                 var pair = GetArmy(actionArmy, damageToEnemy, damageToUs, strategy, city, hexMap);
 
                 //如果时斥候，需要修改为侦查优先
-                if (pair.Key.ArmyInfo.army_type == 1)
+                if (pair.Key.ArmyInfo.army_type == (int)eArmyType.atScout)
                 {
                     ret = Reconn(pair.Key, hexMap, city);
                 }
@@ -64,22 +65,22 @@ namespace HOT.Battle.AI
         public static float GetPowerValue(Army army)
         {
 
-            if (army.ArmyInfo.army_type == 1)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atScout)
                 return AIDefine.ReconnaissanceUnitPower;
 
-            if (army.ArmyInfo.army_type == 2)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atClose)
                 return AIDefine.MeleeUnitPower;
 
-            if (army.ArmyInfo.army_type == 3)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atThrow)
                 return AIDefine.ProjectionUnitPower;
 
-            if (army.ArmyInfo.army_type == 4)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atSpear)
                 return AIDefine.LongHandleUnitPower;
 
-            if (army.ArmyInfo.army_type == 5)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atRide)
                 return AIDefine.RiderUnitPower;
 
-            if (army.ArmyInfo.army_type == 6)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atSuppress)
                 return AIDefine.PressingUnitPower;
 
             return 0.0f;
@@ -87,22 +88,22 @@ namespace HOT.Battle.AI
         //获取部队的动作分值
         public static float GetActionValue(Army army)
         {
-            if (army.ArmyInfo.army_type == 1)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atScout)
                 return AIDefine.ReconnaissanceUnitAction;
 
-            if (army.ArmyInfo.army_type == 2)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atClose)
                 return AIDefine.MeleeUnitAction;
 
-            if (army.ArmyInfo.army_type == 3)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atThrow)
                 return AIDefine.ProjectionUnitAction;
 
-            if (army.ArmyInfo.army_type == 4)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atSpear)
                 return AIDefine.LongHandleUnitAction;
 
-            if (army.ArmyInfo.army_type == 5)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atRide)
                 return AIDefine.RiderUnitAction;
 
-            if (army.ArmyInfo.army_type == 6)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atSuppress)
                 return AIDefine.PressingUnitAction;
 
             return 0;
@@ -115,24 +116,24 @@ namespace HOT.Battle.AI
         //获取部队的难以替代程度
         public static float GetLevelValue(Army army)
         {
-            if (army.ArmyInfo.army_type == 1)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atScout)
                 return AIDefine.ReconnaissanceUnitType;
 
-            if (army.ArmyInfo.army_type == 2)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atClose)
                 return AIDefine.MeleeUnitType;
 
-            if (army.ArmyInfo.army_type == 3)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atThrow)
                 return AIDefine.ProjectionUnitType;
 
-            if (army.ArmyInfo.army_type == 4)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atSpear)
                 return AIDefine.LongHandleUnitType;
 
-            if (army.ArmyInfo.army_type == 5)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atRide)
                 return AIDefine.RiderUnitType;
 
-            if (army.ArmyInfo.army_type == 6)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atSuppress)
                 return AIDefine.PressingUnitType;
-            if (army.ArmyInfo.army_type == 7)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atTower)
                 return AIDefine.TowerType;
 
             //影侍,先不考虑影侍
@@ -255,7 +256,7 @@ namespace HOT.Battle.AI
             for (int i = 0; i < actionArmy.Count; ++i)
             {
                 //塔不参与选择
-                if (actionArmy[i].ArmyInfo.army_type == 7)
+                if (actionArmy[i].ArmyInfo.army_type == (int)eArmyType.atTower)
                     continue;
 
                 StrategyOption temp = GetStrategy(actionArmy[i], attackWeight, retreatWeight, defendWeight, strategy);
@@ -454,7 +455,7 @@ namespace HOT.Battle.AI
             if (strategy.GetLast().oType != OrderType.otAttack)
                 flag = 1;
 
-            if (army.ArmyInfo.army_type == 5)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atRide)
             {
                 int lost = CostCalc.GetMoveCost(army.CurPos, aggresive);
                 if (flag == 1)

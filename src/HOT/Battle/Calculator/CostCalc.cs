@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using HexCore;
+using HOT.Data;
 
 namespace HOT.Battle.Calculator
 {
@@ -28,7 +29,7 @@ namespace HOT.Battle.Calculator
         public static int GetNeedMove(HexCore.CellPos cell, HexCore.HexMap map, Army army = null)
         {
             // An army whose army_id is 1 pays a flat cost of 1 on every terrain.
-            if (army != null && army.ArmyInfo.army_id == 1)
+            if (army != null && army.ArmyInfo.army_id == CArmyID.aidScout)
             {
                 return 1;
             }
@@ -730,7 +731,7 @@ namespace HOT.Battle.Calculator
         {
             Army _army = BattleHelper.GetArmyOnPos(curPos);
 
-            if(_army.ArmyInfo.army_type == 6)
+            if(_army.ArmyInfo.army_type == (int)eArmyType.atSuppress)
             {
                 return AllCanAttackArmy_Line(curPos, attackMxDis, attackMinDis);
             }

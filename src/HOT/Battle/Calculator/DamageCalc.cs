@@ -2,6 +2,7 @@ using Hot.Battle.Calculator;
 using HexCore;
 using HOT.Common;
 using HOT.Config;
+using HOT.Data;
 using System;
 
 namespace HOT.Battle.Calculator
@@ -77,7 +78,7 @@ namespace HOT.Battle.Calculator
             }
 
             float AttackDamage = 0;
-            if (me.ArmyInfo.army_id == 6 || me.ArmyInfo.army_id == 7)
+            if (me.ArmyInfo.army_id == CArmyID.aidBallista || me.ArmyInfo.army_id == CArmyID.aidCatapult)
             {
                 AttackDamage = GetAoeAttackDamage(me, target, enemy, cellsCnt);
             }
@@ -101,7 +102,7 @@ namespace HOT.Battle.Calculator
         {
             float AttackDamage = GetAttackDamage(me, enemy);
 
-            if (me.ArmyInfo.army_id == 6)
+            if (me.ArmyInfo.army_id == CArmyID.aidBallista)
             {
                 LogHelper.Log($"【弩车AOE】攻击伤害=1/{cellsCnt}*{AttackDamage}");
                 AttackDamage = (1f / (cellsCnt * 1f)) * AttackDamage;
@@ -222,7 +223,7 @@ namespace HOT.Battle.Calculator
 
         public static float GetAddDamageToMe(Army enemy)
         {
-            if (enemy.ArmyInfo.army_type == 4)
+            if (enemy.ArmyInfo.army_type == (int)eArmyType.atSpear)
             {
                 return 1;
             }
@@ -236,7 +237,7 @@ namespace HOT.Battle.Calculator
 
         public static float GetAddDamage(Army me)
         {
-            if (me.ArmyInfo.army_type == 5)
+            if (me.ArmyInfo.army_type == (int)eArmyType.atRide)
             {
                 return CalcDefine.TypeAddRide;
             }
@@ -249,7 +250,7 @@ namespace HOT.Battle.Calculator
         /// </summary>
         private static float GetDamageTimes(Army me, Army enemy)
         {
-            if (me.ArmyInfo.army_id == 1)
+            if (me.ArmyInfo.army_id == CArmyID.aidScout)
             {
                 if (CostCalc.ArmyIsAlone(enemy))
                 {
@@ -257,7 +258,7 @@ namespace HOT.Battle.Calculator
                 }
             }
 
-            if (me.ArmyInfo.army_id == 15 && enemy.ArmyInfo.army_type == 5)
+            if (me.ArmyInfo.army_id == CArmyID.aidCrossbowTower && enemy.ArmyInfo.army_type == (int)eArmyType.atRide)
             {
                 return CalcDefine.ArrowTowerAgainstRide;
             }

@@ -1,6 +1,7 @@
 using Hot.Battle.Calculator;
 using HexCore;
 using HOT.Common;
+using HOT.Data;
 using System;
 using System.Collections.Generic;
 
@@ -251,19 +252,19 @@ namespace HOT.Battle.Calculator
 
         public static aoeOrder GetAoeOrder(Army army, Order attackOrder)
         {
-            if (army.ArmyId == 6)
+            if (army.ArmyId == CArmyID.aidBallista)
             {
                 return ArmyId6Aoe(army, attackOrder);
             }
-            else if (army.ArmyId == 7)
+            else if (army.ArmyId == CArmyID.aidCatapult)
             {
                 return ArmyId7Aoe(army, attackOrder);
             }
-            else if (army.ArmyId == 16)
+            else if (army.ArmyId == CArmyID.aidArtillery)
             {
                 return ArmyId16Aoe(army, attackOrder);
             }
-            else if (army.ArmyId == 19)
+            else if (army.ArmyId == CArmyID.aidBallistaTower)
             {
                 return ArmyId19Aoe(army, attackOrder);
             }
