@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using HexCore;
 using HOT.Battle.Calculator;
 using HOT.Common;
+using HOT.Data;
 
 namespace HOT.Battle.AI
 {
@@ -17,20 +18,20 @@ namespace HOT.Battle.AI
             
             if (actionArmy == null || actionArmy.Count == 0)
                 return null;
-            int IncludeTower = 1;
+            int AllTowers = 1;
             Strategy ret = null;
 
             //判断是否全部是塔, 塔的决策方式不同
             for (int i = 0; i < actionArmy.Count; ++i)
             {
-                if (actionArmy[i].ArmyInfo.army_type != 7)
+                if (actionArmy[i].ArmyInfo.army_type != (int)eArmyType.atTower)
                 {
-                    IncludeTower = 0;
+                    AllTowers = 0;
                     break;
                 }
             }
 
-            if (IncludeTower == 1)
+            if (AllTowers == 1)
             {
                 ret = Tower(actionArmy[0], hexMap);
             }
@@ -39,7 +40,7 @@ namespace HOT.Battle.AI
                 var pair = GetArmy(actionArmy, damageToEnemy, damageToUs, strategy, city, hexMap);
 
                 //如果时斥候，需要修改为侦查优先
-                if (pair.Key.ArmyInfo.army_type == 1)
+                if (pair.Key.ArmyInfo.army_type == (int)eArmyType.atScout)
                 {
                     ret = Reconn(pair.Key, hexMap, city);
                 }
@@ -64,46 +65,46 @@ namespace HOT.Battle.AI
         public static float GetPowerValue(Army army)
         {
 
-            if (army.ArmyInfo.army_type == 1)
-                return 1.0f;
+            if (army.ArmyInfo.army_type == (int)eArmyType.atScout)
+                return AIDefine.ReconnaissanceUnitPower;
 
-            if (army.ArmyInfo.army_type == 2)
-                return 1.0f;
+            if (army.ArmyInfo.army_type == (int)eArmyType.atClose)
+                return AIDefine.MeleeUnitPower;
 
-            if (army.ArmyInfo.army_type == 3)
-                return 0.8f;
+            if (army.ArmyInfo.army_type == (int)eArmyType.atThrow)
+                return AIDefine.ProjectionUnitPower;
 
-            if (army.ArmyInfo.army_type == 4)
-                return 1.0f;
+            if (army.ArmyInfo.army_type == (int)eArmyType.atSpear)
+                return AIDefine.LongHandleUnitPower;
 
-            if (army.ArmyInfo.army_type == 5)
-                return 1.1f;
+            if (army.ArmyInfo.army_type == (int)eArmyType.atRide)
+                return AIDefine.RiderUnitPower;
 
-            if (army.ArmyInfo.army_type == 6)
-                return 0.9f;
+            if (army.ArmyInfo.army_type == (int)eArmyType.atSuppress)
+                return AIDefine.PressingUnitPower;
 
             return 0.0f;
         }
         //获取部队的动作分值
         public static float GetActionValue(Army army)
         {
-            if (army.ArmyInfo.army_type == 1)
-                return 100;
+            if (army.ArmyInfo.army_type == (int)eArmyType.atScout)
+                return AIDefine.ReconnaissanceUnitAction;
 
-            if (army.ArmyInfo.army_type == 2)
-                return 67;
+            if (army.ArmyInfo.army_type == (int)eArmyType.atClose)
+                return AIDefine.MeleeUnitAction;
 
-            if (army.ArmyInfo.army_type == 3)
-                return 80;
+            if (army.ArmyInfo.army_type == (int)eArmyType.atThrow)
+                return AIDefine.ProjectionUnitAction;
 
-            if (army.ArmyInfo.army_type == 4)
-                return 70;
+            if (army.ArmyInfo.army_type == (int)eArmyType.atSpear)
+                return AIDefine.LongHandleUnitAction;
 
-            if (army.ArmyInfo.army_type == 5)
-                return 85;
+            if (army.ArmyInfo.army_type == (int)eArmyType.atRide)
+                return AIDefine.RiderUnitAction;
 
-            if (army.ArmyInfo.army_type == 6)
-                return 73;
+            if (army.ArmyInfo.army_type == (int)eArmyType.atSuppress)
+                return AIDefine.PressingUnitAction;
 
             return 0;
         }
@@ -115,25 +116,25 @@ namespace HOT.Battle.AI
         //获取部队的难以替代程度
         public static float GetLevelValue(Army army)
         {
-            if (army.ArmyInfo.army_type == 1)
-                return 1.0f;
+            if (army.ArmyInfo.army_type == (int)eArmyType.atScout)
+                return AIDefine.ReconnaissanceUnitType;
 
-            if (army.ArmyInfo.army_type == 2)
-                return 1.0f;
+            if (army.ArmyInfo.army_type == (int)eArmyType.atClose)
+                return AIDefine.MeleeUnitType;
 
-            if (army.ArmyInfo.army_type == 3)
-                return 1.2f;
+            if (army.ArmyInfo.army_type == (int)eArmyType.atThrow)
+                return AIDefine.ProjectionUnitType;
 
-            if (army.ArmyInfo.army_type == 4)
-                return 1.0f;
+            if (army.ArmyInfo.army_type == (int)eArmyType.atSpear)
+                return AIDefine.LongHandleUnitType;
 
-            if (army.ArmyInfo.army_type == 5)
-                return 1.1f;
+            if (army.ArmyInfo.army_type == (int)eArmyType.atRide)
+                return AIDefine.RiderUnitType;
 
-            if (army.ArmyInfo.army_type == 6)
-                return 1.2f;
-            if (army.ArmyInfo.army_type == 7)
-                return 0.3f;
+            if (army.ArmyInfo.army_type == (int)eArmyType.atSuppress)
+                return AIDefine.PressingUnitType;
+            if (army.ArmyInfo.army_type == (int)eArmyType.atTower)
+                return AIDefine.TowerType;
 
             //影侍,先不考虑影侍
             if (army.ArmyInfo.army_type == 8)
@@ -146,10 +147,10 @@ namespace HOT.Battle.AI
         {
             int ret = DamageCalc.GetRestrainRelaiton(army, enemy);
             if (ret == 1)
-                return 1.2f;
+                return AIDefine.Restraint;
             else if (ret == 0)
-                return 1.0f;
-            return 0.8f;
+                return AIDefine.NoRestraint;
+            return AIDefine.BeRestraint;
         }
 
         //获取部队的战力单位: 血量 * 行动力 * 火力分值
@@ -255,7 +256,7 @@ namespace HOT.Battle.AI
             for (int i = 0; i < actionArmy.Count; ++i)
             {
                 //塔不参与选择
-                if (actionArmy[i].ArmyInfo.army_type == 7)
+                if (actionArmy[i].ArmyInfo.army_type == (int)eArmyType.atTower)
                     continue;
 
                 StrategyOption temp = GetStrategy(actionArmy[i], attackWeight, retreatWeight, defendWeight, strategy);
@@ -454,7 +455,7 @@ namespace HOT.Battle.AI
             if (strategy.GetLast().oType != OrderType.otAttack)
                 flag = 1;
 
-            if (army.ArmyInfo.army_type == 5)
+            if (army.ArmyInfo.army_type == (int)eArmyType.atRide)
             {
                 int lost = CostCalc.GetMoveCost(army.CurPos, aggresive);
                 if (flag == 1)
@@ -526,14 +527,14 @@ namespace HOT.Battle.AI
         //正常驻扎获得的分值
         public static float GetIncomeValue()
         {
-            return 10;
+            return AIDefine.Income;
         }
         //驻扎分值
         public static float GetStationValue(Army army, CellPos cell, List<Army> allEnemy, HexMap map, List<Army> allMyArmy, CellPos city)
         {
             //距离消耗
             int cost = CostCalc.CanAttackMinCost(army.CurPos, 0, 0, cell);
-            float damage = 0;
+            float distance = 0;
             int dangerArmy = 0;
             for (int i = 0; i < allEnemy.Count; ++i)
             {
@@ -546,11 +547,11 @@ namespace HOT.Battle.AI
 
             for (int i = 0; i < allMyArmy.Count; ++i)
             {
-                damage += CostCalc.GetDistanceInDis(allMyArmy[i].CurPos, cell);
+                distance += CostCalc.GetDistanceInDis(allMyArmy[i].CurPos, cell);
             }
-            damage += CostCalc.GetDistanceInDis(city, cell);
+            distance += CostCalc.GetDistanceInDis(city, cell);
 
-            return ((cost - 1) / army.CurMotion + 1) * 1f / (dangerArmy + 1) / damage;
+            return ((cost - 1) / army.CurMotion + 1) * 1f / (dangerArmy + 1) / distance;
 
         }
         //从一个范围中得到最懂的驻扎格子

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using HexCore;
+using HOT.Data;
 
 namespace HOT.Battle.Calculator
 {
@@ -28,7 +29,7 @@ namespace HOT.Battle.Calculator
         public static int GetNeedMove(HexCore.CellPos cell, HexCore.HexMap map, Army army = null)
         {
             // An army whose army_id is 1 pays a flat cost of 1 on every terrain.
-            if (army != null && army.ArmyInfo.army_id == 1)
+            if (army != null && army.ArmyInfo.army_id == CArmyID.aidScout)
             {
                 return 1;
             }
@@ -56,9 +57,9 @@ namespace HOT.Battle.Calculator
             TurnEnemyDic(enemyMap, ens);
             if(IsAtEnemyRound(now, next, enemyMap))
             {
-                // The cost is 1000 * 10 = 10000, so a single such step exceeds any normal
+                // The cost is MoveCostAroundEnemy, 10000, so a single such step exceeds any normal
                 // movePower.
-                return 1000 * 10;
+                return CalcDefine.MoveCostAroundEnemy;
             } else
             {
                 return GetNeedMove(next, null, army);
@@ -107,8 +108,7 @@ namespace HOT.Battle.Calculator
                 pathRecorder.Pop();
                 UpdateInDis(now.curPos, pathRecorder, map, now.sum);
             }
-            Dictionary<CellPos, int> dic = pathRecorder.dic;
-            return dic;
+            return pathRecorder.dic;
         }
 
         /// <summary>
@@ -731,7 +731,7 @@ namespace HOT.Battle.Calculator
         {
             Army _army = BattleHelper.GetArmyOnPos(curPos);
 
-            if(_army.ArmyInfo.army_type == 6)
+            if(_army.ArmyInfo.army_type == (int)eArmyType.atSuppress)
             {
                 return AllCanAttackArmy_Line(curPos, attackMxDis, attackMinDis);
             }
@@ -910,7 +910,7 @@ namespace HOT.Battle.Calculator
             HexCore.HexMap map = BattleHelper.DataMngr.MapMngr.GetMap("default");
             List<Army> ls = new List<Army>();
             List<HexCore.CellPos> allNeighbor = GetNeighbor(EnemyCell);
-            List<Army> allEnemy = BattleHelper.GetMyArmys(myPos);
+            List<Army> allMyArmy = BattleHelper.GetMyArmys(myPos);
             Army army = null;
             for (int i = 0; i < allNeighbor.Count; i++)
             {
@@ -923,7 +923,7 @@ namespace HOT.Battle.Calculator
                 {
                     continue;
                 }
-                if (allEnemy.Contains(army))
+                if (allMyArmy.Contains(army))
                 {
                     ls.Add(army);
                 }

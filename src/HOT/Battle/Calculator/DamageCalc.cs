@@ -2,6 +2,7 @@ using Hot.Battle.Calculator;
 using HexCore;
 using HOT.Common;
 using HOT.Config;
+using HOT.Data;
 using System;
 
 namespace HOT.Battle.Calculator
@@ -40,7 +41,7 @@ namespace HOT.Battle.Calculator
 
             if (restrainRelation == 1)
             {
-                return 1.5f;
+                return CalcDefine.Restraint2;
             }
 
             return 1;
@@ -77,7 +78,7 @@ namespace HOT.Battle.Calculator
             }
 
             float AttackDamage = 0;
-            if (me.ArmyInfo.army_id == 6 || me.ArmyInfo.army_id == 7)
+            if (me.ArmyInfo.army_id == CArmyID.aidBallista || me.ArmyInfo.army_id == CArmyID.aidCatapult)
             {
                 AttackDamage = GetAoeAttackDamage(me, target, enemy, cellsCnt);
             }
@@ -101,7 +102,7 @@ namespace HOT.Battle.Calculator
         {
             float AttackDamage = GetAttackDamage(me, enemy);
 
-            if (me.ArmyInfo.army_id == 6)
+            if (me.ArmyInfo.army_id == CArmyID.aidBallista)
             {
                 LogHelper.Log($"【弩车AOE】攻击伤害=1/{cellsCnt}*{AttackDamage}");
                 AttackDamage = (1f / (cellsCnt * 1f)) * AttackDamage;
@@ -198,13 +199,13 @@ namespace HOT.Battle.Calculator
         {
             float AttackDamage = GetAttackDamage(me, enemy);
             // Math.Round defaults to banker's rounding, so 2.5 becomes 2 and 3.5 becomes 4.
-            return (int)System.Math.Round((double)AttackDamage);
+            return (int)System.Math.Round(AttackDamage);
         }
 
         public static int GetAttackDamageToMeInt(Army enemy)
         {
             float DamageToMe = GetAttackDamageToMe(enemy);
-            return (int)System.Math.Round((double)DamageToMe);
+            return (int)System.Math.Round(DamageToMe);
         }
 
         /// <summary>
@@ -222,7 +223,7 @@ namespace HOT.Battle.Calculator
 
         public static float GetAddDamageToMe(Army enemy)
         {
-            if (enemy.ArmyInfo.army_type == 4)
+            if (enemy.ArmyInfo.army_type == (int)eArmyType.atSpear)
             {
                 return 1;
             }
@@ -236,11 +237,11 @@ namespace HOT.Battle.Calculator
 
         public static float GetAddDamage(Army me)
         {
-            if (me.ArmyInfo.army_type == 5)
+            if (me.ArmyInfo.army_type == (int)eArmyType.atRide)
             {
-                return 1.5f;
+                return CalcDefine.TypeAddRide;
             }
-            return 1f;
+            return CalcDefine.TypeAddOther;
         }
 
         /// <summary>
@@ -249,17 +250,17 @@ namespace HOT.Battle.Calculator
         /// </summary>
         private static float GetDamageTimes(Army me, Army enemy)
         {
-            if (me.ArmyInfo.army_id == 1)
+            if (me.ArmyInfo.army_id == CArmyID.aidScout)
             {
                 if (CostCalc.ArmyIsAlone(enemy))
                 {
-                    return 3;
+                    return CalcDefine.ScoutAgainstAloneEnemy;
                 }
             }
 
-            if (me.ArmyInfo.army_id == 15 && enemy.ArmyInfo.army_type == 5)
+            if (me.ArmyInfo.army_id == CArmyID.aidCrossbowTower && enemy.ArmyInfo.army_type == (int)eArmyType.atRide)
             {
-                return 2;
+                return CalcDefine.ArrowTowerAgainstRide;
             }
 
             return 1;
